@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using MeldaRo;
+using PelbeNor;
 
 namespace GaldeDex
 {

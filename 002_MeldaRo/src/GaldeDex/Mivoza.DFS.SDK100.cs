@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace GaldeDex
+namespace PelbeNor
 {
     /// <summary>
     /// Layout must match the native driver structure field for field; ProductName is marshalled as
@@ -191,7 +191,7 @@ namespace GaldeDex
     public delegate bool TestResultCallback(IntPtr result);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate void FlashAccessProgressCallback(UInt32 bytes, UInt32 totalBytes);
+    public delegate void FlashAccessProgressCallback(IntPtr handle, uint bytes, uint totalBytes);
 
     /// <summary>
     /// States are reported as an int through FlashUpdteProgressCallback; values are counted from
@@ -224,6 +224,14 @@ namespace GaldeDex
         Analysis        = 1,
         SupportDFS200   = 2,
         Barcode         = 4
+    };
+
+    /// <summary>
+    /// File formats read by ECGRaw.GetWaveformRawData.
+    /// </summary>
+    public enum RawFormat
+    {
+        MivoZa = 0
     };
 
     /// <summary>

@@ -13,13 +13,19 @@ namespace LordeLio
         public string file_path;
     }
 
+    public class ServerReportMessage
+    {
+        public string tag;
+        public string message;
+    }
+
     public class Server
     {
         private static string ServerURL
         {
             get
             {
-                return "http://service.example:5002";
+                return Settings.Default.ServerURL;
             }
         }
 

@@ -267,7 +267,7 @@ namespace MeldaRo
                             {
                                 // In voltage mode the raw value is used as is. Otherwise it is
                                 // divided by the load resistance to give current.
-                                if (MainForm.Instance.Display == DataScale.Voltage)
+                                if (MainForm.Instance.Display == ShockDisplay.ShockDisplayVoltage)
                                 {
                                     // Time is multiplied by 1000, so 0.002 becomes 2 on the plot
                                     // axis.

@@ -116,7 +116,7 @@ namespace MeldaRo
             graphWaveform.CursorMove += WaveformGraph_CursorMove;
             graphWaveform.MouseClick += new MouseEventHandler(onWaveformGraphMouseClick);
             graphWaveform.UnitX = " ms";
-            if (MainForm.Instance.Display == MainForm.DisplayType.Voltage)
+            if (MainForm.Instance.Display == ShockDisplay.ShockDisplayVoltage)
             {
                 graphWaveform.UnitY = "  V";  
             }

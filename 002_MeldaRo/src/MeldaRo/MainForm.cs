@@ -1,0 +1,213 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using FormControlEx;
+using MivoZa;
+using PelbeNor;
+
+namespace MeldaRo
+{
+    public enum ShockDisplay
+    {
+        ShockDisplayVoltage,
+        ShockDisplayCurrent
+    }
+
+    /// <summary>
+    /// Model series from the generation number in the device information; 0 before a device is
+    /// known.
+    /// </summary>
+    public enum ModelSeries
+    {
+        DFS200 = 2,
+        DFS300 = 3,
+        DFS400 = 4
+    }
+
+    public partial class MainForm : Form
+    {
+        public static MainForm Instance;
+
+        public ModelSeries modelSeries;
+        public DEMO_SETTING DemoSetting;
+        public bool Connected;
+        public IntPtr DeviceHandle;
+        public ECGWaveform[] variableWaveform;
+        public ShockDisplay Display = ShockDisplay.ShockDisplayVoltage;
+        public string patternName = "";
+        public Color focusColor = Color.FromArgb(0, 0x26, 0x3D);
+        public int[] resistanceValue = { 25, 50, 75, 100, 125, 150, 175, 200 };
+        public int testState = -1;
+
+        public PassRange passRange;
+
+        // Kept referenced: the driver calls them for as long as the device lives.
+        private ConnectedCallback connectedCb;
+        private OutputSignalCallback outputSignalCb;
+        private TestResultCallback testResultCb;
+
+        private int patternNumber = (int)ECGPattern.ECGPatternNSR;
+        private int outputPoints;
+        // Draws the shown pulse again, in the unit of Display.
+        private Action redrawPulse;
+
+        public bool CheckTempTimerEnabled
+        {
+            get { return timerCheckTemp.Enabled; }
+            set { timerCheckTemp.Enabled = value; }
+        }
+
+        public MainForm()
+        {
+            Instance = this;
+            InitializeComponent();
+            this.UpdateFormIcon();
+            connectedCb = new ConnectedCallback(onDeviceConnected);
+            outputSignalCb = new OutputSignalCallback(onOutputSignal);
+            testResultCb = new TestResultCallback(onTestResult);
+            passRange = new PassRange(resistanceValue.Length);
+            patternName = ECGPattern.ECGPatternNSR.ToString().Replace("ECGPattern", "");
+            UpdateAutoListText();
+            DeviceHandle = DFS400.Init(connectedCb);
+        }
+
+        /// <summary>
+        /// The driver calls this from its own thread; the work is done on the UI thread.
+        /// </summary>
+        private void onDeviceConnected(bool connected)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(connectedCb, connected);
+                return;
+            }
+
+            Connected = connected;
+            if (connected)
+            {
+                MODEL_INFORMATION modelInfo;
+                if (DFS400.GetDeviceInformation(DeviceHandle, out modelInfo))
+                    modelSeries = (ModelSeries)modelInfo.GenerationNumber;
+                DFS400.GetDemoMode(DeviceHandle, out DemoSetting);
+                labelStatus.Text = string.Format("{0} S/N: {1}", modelSeries, DFS400.GetSerialNumber(DeviceHandle));
+                variableWaveform = DFS400.GetVariableECGWaveform(DeviceHandle, false, null);
+                UpdateAutoListText();
+            }
+            else
+            {
+                labelStatus.Text = "Disconnected";
+            }
+            CheckTempTimerEnabled = connected;
+        }
+
+        private void onCheckTempTimer(object sender, EventArgs e)
+        {
+            bool over = DFS400.IsOverTemperature(DeviceHandle);
+            labelTemperature.Visible = over;
+        }
+
+        private void onPatternClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            patternNumber = (int)e.ClickedItem.Tag;
+            patternName = e.ClickedItem.Text;
+            btnStart.Text = "Start: " + patternName;
+        }
+
+        private void onStartClick(object sender, EventArgs e)
+        {
+            if (!Connected || testState != -1) return;
+            outputSignalGraph.Clear();
+            outputPoints = 0;
+            testState = patternNumber;
+            if (!DFS400.StartTestEx(DeviceHandle, patternNumber, 60000, outputSignalCb, testResultCb))
+                testState = -1;
+        }
+
+        private void onStopClick(object sender, EventArgs e)
+        {
+            DFS400.StopTest(DeviceHandle);
+            testState = -1;
+        }
+
+        /// <summary>
+        /// The played ECG signal, from the driver's thread; the graph is redrawn every 25 points.
+        /// </summary>
+        private void onOutputSignal(double time, double amplitude)
+        {
+            bool update = (++outputPoints % 25) == 0;
+            BeginInvoke((MethodInvoker)(() => outputSignalGraph.AddPoint(time, amplitude, update)));
+        }
+
+        /// <summary>
+        /// The result is read before returning, while the driver's buffer is valid; it is shown
+        /// and saved on the UI thread.
+        /// </summary>
+        private bool onTestResult(IntPtr result)
+        {
+            PulseTestResult testResult = PulseTestResult.ConvertTo(result);
+            BeginInvoke((MethodInvoker)(() => ShowTestResult(testResult)));
+            return true;
+        }
+
+        private void ShowTestResult(PulseTestResult testResult)
+        {
+            double gain, offset;
+            DFS400.GetRawToVoltageCalibrationData(DeviceHandle, out gain, out offset);
+            PulseGraphHandler handler = PulseGraphHandler.CreateHandler(testResult);
+            handler.VolGain = gain;
+            handler.VolOffset = offset;
+            redrawPulse = () => handler.ShowToGraph(receivedWaveformGraph);
+            redrawPulse();
+
+            int range;
+            DFS400.GetEnergyMeasurementRange(DeviceHandle, out range);
+            PassRange.ITEM criteria = passRange.data[Array.IndexOf(resistanceValue, DFS400.GetLoadResistance(DeviceHandle))].Mode[range];
+            bool pass = handler.Joule >= criteria.Min && handler.Joule <= criteria.Max;
+            ShowPass(pass);
+
+            string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss");
+            string filePath = Path.Combine(Utils.DataFolder, DateTime.Now.ToString("yyyyMMdd"), fileName);
+            handler.SaveResultToFile(receivedWaveformGraph, filePath, patternName, pass, criteria.Min, criteria.Max, gain);
+            testState = -1;
+        }
+
+        private void ShowPass(bool pass)
+        {
+            labelPass.Text = pass ? "PASS" : "FAIL";
+            labelPass.ForeColor = pass ? Color.Green : Color.Red;
+        }
+
+        private void onDisplayChanged(object sender, EventArgs e)
+        {
+            Display = radioVoltage.Checked ? ShockDisplay.ShockDisplayVoltage : ShockDisplay.ShockDisplayCurrent;
+            if (redrawPulse != null) redrawPulse();
+        }
+
+        /// <summary>
+        /// Rebuilds the Start menu: the ECG patterns, then the device's custom waveforms by name.
+        /// </summary>
+        public void UpdateAutoListText()
+        {
+            menuPattern.Items.Clear();
+            foreach (ECGPattern pattern in Enum.GetValues(typeof(ECGPattern)))
+            {
+                if (pattern == ECGPattern.ECGPatternCustom1) continue;
+                menuPattern.Items.Add(pattern.ToString().Replace("ECGPattern", "")).Tag = (int)pattern;
+            }
+            if (variableWaveform != null)
+            {
+                for (int i = 0; i < variableWaveform.Length; i++)
+                    menuPattern.Items.Add(variableWaveform[i].Name).Tag = (int)ECGPattern.ECGPatternCustom1 + i;
+            }
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            CheckTempTimerEnabled = false;
+            DFS400.StopTest(DeviceHandle);
+            DFS400.Free(DeviceHandle);
+            base.OnFormClosed(e);
+        }
+    }
+}
