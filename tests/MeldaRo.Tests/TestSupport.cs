@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,6 +25,36 @@ namespace MeldaRo.Tests
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
             }
+        }
+
+        /// <summary>
+        /// Presses Start and waits for the test's result to be shown and saved; returns the
+        /// files the test wrote (data and metadata).
+        /// </summary>
+        public static string[] RunTest(MainForm form)
+        {
+            var before = ResultFiles();
+            Find<SpliteButton>(form, "btnStart").PerformClick();
+            Assert.NotEqual(-1, form.testState);
+            PumpUntil(() => form.testState == -1, 30000);
+            return ResultFiles().Except(before).ToArray();
+        }
+
+        static string[] ResultFiles()
+        {
+            return new[] { MivoZa.Utils.DataFolder, MivoZa.Utils.MetaFolder }
+                .Where(Directory.Exists)
+                .SelectMany(folder => Directory.GetFiles(folder, "*", SearchOption.AllDirectories)).ToArray();
+        }
+
+        /// <summary>
+        /// Removes what the tests saved beside the test program.
+        /// </summary>
+        public static void DeleteResults()
+        {
+            foreach (var folder in new[] { MivoZa.Utils.DataFolder, MivoZa.Utils.MetaFolder })
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            if (File.Exists(PassRange.FilePath)) File.Delete(PassRange.FilePath);
         }
 
         public static T Find<T>(Control parent, string name) where T : Control

@@ -93,9 +93,9 @@ namespace MeldaRo
             // 
             // radioVoltage
             // 
-            this.radioVoltage.AutoSize = true;
             this.radioVoltage.Checked = true;
-            this.radioVoltage.Location = new System.Drawing.Point(262, 13);
+            this.radioVoltage.Location = new System.Drawing.Point(256, 12);
+            this.radioVoltage.Size = new System.Drawing.Size(72, 20);
             this.radioVoltage.Name = "radioVoltage";
             this.radioVoltage.TabIndex = 2;
             this.radioVoltage.Text = "Voltage";
@@ -103,15 +103,15 @@ namespace MeldaRo
             // 
             // radioCurrent
             // 
-            this.radioCurrent.AutoSize = true;
-            this.radioCurrent.Location = new System.Drawing.Point(340, 13);
+            this.radioCurrent.Location = new System.Drawing.Point(330, 12);
+            this.radioCurrent.Size = new System.Drawing.Size(72, 20);
             this.radioCurrent.Name = "radioCurrent";
             this.radioCurrent.TabIndex = 3;
             this.radioCurrent.Text = "Current";
             // 
             // btnECGEditor
             // 
-            this.btnECGEditor.Location = new System.Drawing.Point(424, 8);
+            this.btnECGEditor.Location = new System.Drawing.Point(410, 8);
             this.btnECGEditor.Name = "btnECGEditor";
             this.btnECGEditor.Size = new System.Drawing.Size(140, 28);
             this.btnECGEditor.TabIndex = 4;
@@ -119,7 +119,7 @@ namespace MeldaRo
             // 
             // btnAnalysis
             // 
-            this.btnAnalysis.Location = new System.Drawing.Point(570, 8);
+            this.btnAnalysis.Location = new System.Drawing.Point(556, 8);
             this.btnAnalysis.Name = "btnAnalysis";
             this.btnAnalysis.Size = new System.Drawing.Size(100, 28);
             this.btnAnalysis.TabIndex = 5;
@@ -127,7 +127,7 @@ namespace MeldaRo
             // 
             // btnOptions
             // 
-            this.btnOptions.Location = new System.Drawing.Point(676, 8);
+            this.btnOptions.Location = new System.Drawing.Point(662, 8);
             this.btnOptions.Name = "btnOptions";
             this.btnOptions.Size = new System.Drawing.Size(80, 28);
             this.btnOptions.TabIndex = 6;
@@ -136,9 +136,9 @@ namespace MeldaRo
             // labelStatus
             // 
             this.labelStatus.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.labelStatus.Location = new System.Drawing.Point(826, 6);
+            this.labelStatus.Location = new System.Drawing.Point(816, 6);
             this.labelStatus.Name = "labelStatus";
-            this.labelStatus.Size = new System.Drawing.Size(166, 16);
+            this.labelStatus.Size = new System.Drawing.Size(176, 16);
             this.labelStatus.TabIndex = 7;
             this.labelStatus.Text = "Disconnected";
             this.labelStatus.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -147,9 +147,9 @@ namespace MeldaRo
             // 
             this.labelTemperature.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.labelTemperature.ForeColor = System.Drawing.Color.Red;
-            this.labelTemperature.Location = new System.Drawing.Point(826, 24);
+            this.labelTemperature.Location = new System.Drawing.Point(816, 24);
             this.labelTemperature.Name = "labelTemperature";
-            this.labelTemperature.Size = new System.Drawing.Size(166, 16);
+            this.labelTemperature.Size = new System.Drawing.Size(176, 16);
             this.labelTemperature.TabIndex = 8;
             this.labelTemperature.Text = "Over temperature!";
             this.labelTemperature.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -159,7 +159,7 @@ namespace MeldaRo
             // 
             this.labelPass.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.labelPass.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
-            this.labelPass.Location = new System.Drawing.Point(762, 12);
+            this.labelPass.Location = new System.Drawing.Point(750, 12);
             this.labelPass.Name = "labelPass";
             this.labelPass.Size = new System.Drawing.Size(60, 20);
             this.labelPass.TabIndex = 9;
@@ -228,8 +228,7 @@ namespace MeldaRo
             // 
             // MainForm
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.ClientSize = new System.Drawing.Size(1000, 700);
             this.Controls.Add(this.receivedWaveformGraph);
             this.Controls.Add(this.panelRecords);

@@ -69,6 +69,14 @@ namespace MeldaRo
             passRange = new PassRange(resistanceValue.Length);
             patternName = ECGPattern.ECGPatternNSR.ToString().Replace("ECGPattern", "");
             UpdateAutoListText();
+        }
+
+        /// <summary>
+        /// The device is started once the window exists, so its callbacks can be invoked on it.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
             DeviceHandle = DFS400.Init(connectedCb);
         }
 
@@ -166,7 +174,7 @@ namespace MeldaRo
             bool pass = handler.Joule >= criteria.Min && handler.Joule <= criteria.Max;
             ShowPass(pass);
 
-            string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss");
+            string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss_fff");
             string filePath = Path.Combine(Utils.DataFolder, DateTime.Now.ToString("yyyyMMdd"), fileName);
             handler.SaveResultToFile(receivedWaveformGraph, filePath, patternName, pass, criteria.Min, criteria.Max, gain);
             testState = -1;

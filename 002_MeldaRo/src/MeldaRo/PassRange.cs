@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 using Newtonsoft.Json;
 
 namespace MeldaRo
@@ -44,7 +43,7 @@ namespace MeldaRo
 
         public static string FilePath
         {
-            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "PassRange.json"); }
+            get { return Path.Combine(Path.GetDirectoryName(typeof(PassRange).Assembly.Location), "PassRange.json"); }
         }
 
         public PassRange(int count)

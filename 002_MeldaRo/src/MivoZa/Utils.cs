@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
-using System.Windows.Forms;
 
 namespace MivoZa
 {
@@ -19,11 +18,11 @@ namespace MivoZa
     public static class Utils
     {
         /// <summary>
-        /// Result files: DataFolder\yyyyMMdd\name(.jpg .csv .raw.csv).
+        /// Beside MeldaRo.exe. Result files: DataFolder\yyyyMMdd\name(.jpg .csv .raw.csv).
         /// </summary>
         public static string DataFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "data"); }
+            get { return Path.Combine(Path.GetDirectoryName(typeof(Utils).Assembly.Location), "data"); }
         }
 
         /// <summary>
@@ -31,7 +30,7 @@ namespace MivoZa
         /// </summary>
         public static string MetaFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "metadata"); }
+            get { return Path.Combine(Path.GetDirectoryName(typeof(Utils).Assembly.Location), "metadata"); }
         }
 
         public static Image ResizeImage(Image image, int width, int height)
