@@ -132,6 +132,7 @@ namespace MeldaRo
             this.btnOptions.Size = new System.Drawing.Size(80, 28);
             this.btnOptions.TabIndex = 6;
             this.btnOptions.Text = "Options";
+            this.btnOptions.Click += new System.EventHandler(this.onOptionsClick);
             // 
             // labelStatus
             // 

@@ -167,6 +167,12 @@ namespace MeldaRo
             ShowPass(pass);
 
             string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss");
+            if (PluginHandler.Instance.SelectedPluginIndex != -1)
+            {
+                string pluginFileName = PluginHandler.Instance.PulseReceived();
+                if (!string.IsNullOrEmpty(pluginFileName))
+                    fileName = pluginFileName;
+            }
             string filePath = Path.Combine(Utils.DataFolder, DateTime.Now.ToString("yyyyMMdd"), fileName);
             handler.SaveResultToFile(receivedWaveformGraph, filePath, patternName, pass, criteria.Min, criteria.Max, gain);
             testState = -1;
@@ -176,6 +182,11 @@ namespace MeldaRo
         {
             labelPass.Text = pass ? "PASS" : "FAIL";
             labelPass.ForeColor = pass ? Color.Green : Color.Red;
+        }
+
+        private void onOptionsClick(object sender, EventArgs e)
+        {
+            new Options(passRange).ShowDialog(this);
         }
 
         private void onDisplayChanged(object sender, EventArgs e)
