@@ -52,9 +52,9 @@ namespace MeldaRo
 				if (PluginHandler.Instance.SelectedPluginIndex == each.i)
 					comboBoxNamingResult.SelectedIndex = each.i + 1;
 			}
-			// Plugin 0 without barcode support shows the default entry. SelectedPluginIndex is not
-			// changed here.
-			if (PluginHandler.Instance.SelectedPluginIndex == -1 || (PluginHandler.Instance.SelectedPluginIndex == 0 && !Licence.SupportBarcode))
+			// The barcode plugin without barcode support shows the default entry, which sets
+			// SelectedPluginIndex to -1 through onSelectedIndexChanged.
+			if (PluginHandler.Instance.SelectedPluginIndex == -1 || (PluginHandler.Instance.Plugins[PluginHandler.Instance.SelectedPluginIndex].Name == "BarcodeReader" && !Licence.SupportBarcode))
 				comboBoxNamingResult.SelectedIndex = 0;
 		}
 

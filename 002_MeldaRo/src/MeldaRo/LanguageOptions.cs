@@ -36,6 +36,9 @@ namespace MeldaRo
 		{
 			MultiLangHandler.Instance.Language = comboBoxLanguage.SelectedItem.ToString();
 			UpdateText();
+			Options options = FindForm() as Options;
+			if (options != null)
+				options.UpdateCtrlLanguage(options);
 			if (languageChange != null)
 				languageChange(this, e);
 		}

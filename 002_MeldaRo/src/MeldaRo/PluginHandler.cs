@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Windows.Forms;
 
 namespace MeldaRo
 {
     /// <summary>
-    /// The plugin libraries (*.dll) in the Plugins folder beside the exe, and the one chosen to name
+    /// The plugin libraries (*.dll) in the Plugins folder beside MeldaRo.exe, and the one chosen to name
     /// the result files (-1: none, the default name is used).
     /// </summary>
     public class PluginHandler
@@ -33,7 +32,7 @@ namespace MeldaRo
 
         public static string PluginFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Plugins"); }
+            get { return Path.Combine(Path.GetDirectoryName(typeof(PluginHandler).Assembly.Location), "Plugins"); }
         }
 
         PluginHandler()

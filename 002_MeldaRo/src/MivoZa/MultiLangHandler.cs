@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using System.Windows.Forms;
 
 namespace MivoZa
 {
     /// <summary>
     /// The program's texts in the current language. Each language is one file lang/<Language>.txt
-    /// beside the exe with lines key=value; English is used until another language is chosen.
+    /// beside MeldaRo.exe with lines key=value; English is used until another language is chosen.
     /// </summary>
     public class MultiLangHandler
     {
@@ -29,7 +28,7 @@ namespace MivoZa
 
         public static string LangFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "lang"); }
+            get { return Path.Combine(Path.GetDirectoryName(typeof(MultiLangHandler).Assembly.Location), "lang"); }
         }
 
         MultiLangHandler()
