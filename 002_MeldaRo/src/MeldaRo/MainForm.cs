@@ -186,7 +186,9 @@ namespace MeldaRo
 
         private void onOptionsClick(object sender, EventArgs e)
         {
-            new Options(passRange).ShowDialog(this);
+            Options options = new Options(passRange);
+            options.UpdateCtrlLanguage(options);
+            options.ShowDialog(this);
         }
 
         private void onDisplayChanged(object sender, EventArgs e)
