@@ -175,6 +175,12 @@ namespace MeldaRo
             ShowPass(pass);
 
             string fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss_fff");
+            if (PluginHandler.Instance.SelectedPluginIndex != -1)
+            {
+                string pluginFileName = PluginHandler.Instance.PulseReceived();
+                if (!string.IsNullOrEmpty(pluginFileName))
+                    fileName = pluginFileName;
+            }
             string filePath = Path.Combine(Utils.DataFolder, DateTime.Now.ToString("yyyyMMdd"), fileName);
             handler.SaveResultToFile(receivedWaveformGraph, filePath, patternName, pass, criteria.Min, criteria.Max, gain);
             testState = -1;
@@ -184,6 +190,13 @@ namespace MeldaRo
         {
             labelPass.Text = pass ? "PASS" : "FAIL";
             labelPass.ForeColor = pass ? Color.Green : Color.Red;
+        }
+
+        private void onOptionsClick(object sender, EventArgs e)
+        {
+            Options options = new Options(passRange);
+            options.UpdateCtrlLanguage(options);
+            options.ShowDialog(this);
         }
 
         private void onDisplayChanged(object sender, EventArgs e)
