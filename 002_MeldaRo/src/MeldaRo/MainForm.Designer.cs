@@ -116,6 +116,7 @@ namespace MeldaRo
             this.btnECGEditor.Size = new System.Drawing.Size(140, 28);
             this.btnECGEditor.TabIndex = 4;
             this.btnECGEditor.Text = "ECG Waveform Editor";
+            this.btnECGEditor.Click += new System.EventHandler(this.onECGEditorClick);
             // 
             // btnAnalysis
             // 

@@ -178,6 +178,18 @@ namespace MeldaRo
             labelPass.ForeColor = pass ? Color.Green : Color.Red;
         }
 
+        /// <summary>
+        /// The editor loads and saves the device's custom waveforms and, on closing, refreshes
+        /// the Start menu through UpdateAutoListText.
+        /// </summary>
+        private void onECGEditorClick(object sender, EventArgs e)
+        {
+            using (ECGWaveformEditorForm frm = new ECGWaveformEditorForm())
+            {
+                frm.ShowDialog(this);
+            }
+        }
+
         private void onDisplayChanged(object sender, EventArgs e)
         {
             Display = radioVoltage.Checked ? ShockDisplay.ShockDisplayVoltage : ShockDisplay.ShockDisplayCurrent;
