@@ -279,7 +279,8 @@ namespace MeldaRo
 			AccessPreProcess();
 			accessThread = new Thread(() =>
 			{
-				PelbeNor.DFS400.SaveVariableECGWaveform(MainForm.Instance.DeviceHandle, waveforms, accessCb);
+				if (PelbeNor.DFS400.SaveVariableECGWaveform(MainForm.Instance.DeviceHandle, waveforms, accessCb))
+					MainForm.Instance.variableWaveform = waveforms;
 				BeginInvoke((MethodInvoker)AccessPostProcess);
 			}
 			);
