@@ -124,6 +124,7 @@ namespace MeldaRo
             this.btnAnalysis.Size = new System.Drawing.Size(100, 28);
             this.btnAnalysis.TabIndex = 5;
             this.btnAnalysis.Text = "R&&R Analysis";
+            this.btnAnalysis.Click += new System.EventHandler(this.onAnalysisClick);
             // 
             // btnOptions
             // 
@@ -191,6 +192,7 @@ namespace MeldaRo
             this.dateFrom.Name = "dateFrom";
             this.dateFrom.Size = new System.Drawing.Size(120, 22);
             this.dateFrom.TabIndex = 0;
+            this.dateFrom.ValueChanged += new System.EventHandler(this.onDateRangeChanged);
             // 
             // dateTo
             // 
@@ -199,6 +201,7 @@ namespace MeldaRo
             this.dateTo.Name = "dateTo";
             this.dateTo.Size = new System.Drawing.Size(120, 22);
             this.dateTo.TabIndex = 1;
+            this.dateTo.ValueChanged += new System.EventHandler(this.onDateRangeChanged);
             // 
             // gridRecords
             // 
@@ -212,6 +215,7 @@ namespace MeldaRo
             this.gridRecords.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.gridRecords.Size = new System.Drawing.Size(364, 500);
             this.gridRecords.TabIndex = 2;
+            this.gridRecords.SelectionChanged += new System.EventHandler(this.onRecordSelectionChanged);
             // 
             // receivedWaveformGraph
             // 
@@ -238,6 +242,7 @@ namespace MeldaRo
             this.Name = "MainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "MeldaRo";
+            this.Load += new System.EventHandler(this.onMainFormLoad);
             this.panelTop.ResumeLayout(false);
             this.panelTop.PerformLayout();
             this.panelRecords.ResumeLayout(false);

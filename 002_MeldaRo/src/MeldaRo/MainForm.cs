@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using FormControlEx;
 using MivoZa;
@@ -170,6 +174,7 @@ namespace MeldaRo
             string filePath = Path.Combine(Utils.DataFolder, DateTime.Now.ToString("yyyyMMdd"), fileName);
             handler.SaveResultToFile(receivedWaveformGraph, filePath, patternName, pass, criteria.Min, criteria.Max, gain);
             testState = -1;
+            UpdateRecordList();
         }
 
         private void ShowPass(bool pass)
@@ -201,6 +206,136 @@ namespace MeldaRo
                     menuPattern.Items.Add(variableWaveform[i].Name).Tag = (int)ECGPattern.ECGPatternCustom1 + i;
             }
         }
+
+        #region Saved results (J4) and R&R analysis (J5)
+
+        private RecordsParser recordsParser = new RecordsParser();
+        // The record files listed, as RecordsParser found them; each row's Tag is its index here.
+        private ArrayList recordFiles = new ArrayList();
+        private bool fillingRecords;
+
+        /// <summary>
+        /// The list's columns: check box, time, waveform, joule, resistance (the grid sorts
+        /// columns 3 and 4 as numbers). Done once the form is laid out, as the grid places its
+        /// header check box then.
+        /// </summary>
+        private void onMainFormLoad(object sender, EventArgs e)
+        {
+            gridRecords.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "", Width = 30 });
+            gridRecords.Columns.Add("columnTime", "Time");
+            gridRecords.Columns.Add("columnWaveform", "Waveform");
+            gridRecords.Columns.Add("columnJoule", "Joule");
+            gridRecords.Columns.Add("columnResistance", "Resistance");
+            for (int i = 1; i < gridRecords.Columns.Count; i++)
+                gridRecords.Columns[i].ReadOnly = true;
+            gridRecords.Init();
+            UpdateRecordList();
+        }
+
+        private void onDateRangeChanged(object sender, EventArgs e)
+        {
+            UpdateRecordList();
+        }
+
+        /// <summary>
+        /// Lists the results saved from dateFrom to dateTo (whole days), none selected.
+        /// </summary>
+        public void UpdateRecordList()
+        {
+            fillingRecords = true;
+            recordsParser.LoadRecords(dateFrom.Value.Date, dateTo.Value.Date, out recordFiles);
+            gridRecords.Rows.Clear();
+            for (int i = 0; i < recordFiles.Count; i++)
+            {
+                Dictionary<string, string> record = recordsParser.GetSelectDictinary(i);
+                int row = gridRecords.Rows.Add(false,
+                    File.GetCreationTime((string)recordFiles[i]).ToString("yyyy/MM/dd HH:mm:ss"),
+                    RecordValue(record, "Defibrillation Waveform", "PulseType"),
+                    RecordValue(record, "Joule"),
+                    RecordValue(record, "Load Resistance", "Resistance"));
+                gridRecords.Rows[row].Tag = i;
+            }
+            gridRecords.ClearSelection();
+            gridRecords.UncheckSelectAll();
+            fillingRecords = false;
+        }
+
+        /// <summary>
+        /// The value of the first key the record has (newer key names first), without the
+        /// spaces a CSV record keeps after its commas.
+        /// </summary>
+        private static string RecordValue(Dictionary<string, string> record, params string[] keys)
+        {
+            foreach (string key in keys)
+            {
+                string value;
+                if (record.TryGetValue(key, out value))
+                    return value.Trim();
+            }
+            return "";
+        }
+
+        private void onRecordSelectionChanged(object sender, EventArgs e)
+        {
+            if (fillingRecords || gridRecords.SelectedRows.Count == 0) return;
+            int index = (int)gridRecords.SelectedRows[0].Tag;
+            string file = (string)recordFiles[index];
+            Dictionary<string, string> record = recordsParser.GetSelectDictinary(index);
+            redrawPulse = () => ShowRecord(file, record);
+            redrawPulse();
+        }
+
+        /// <summary>
+        /// Shows a saved result: its values through the handler of its waveform type, its pass
+        /// state, and its samples as RecordsParser reads them (in the current unit) from its day.
+        /// </summary>
+        private void ShowRecord(string file, Dictionary<string, string> record)
+        {
+            PulseTestResult testResult = PulseTestResult.CovertResultTo(record);
+            PulseGraphHandler handler = PulseGraphHandler.CreateHandler(testResult, testResult.Resistance);
+            handler.ShowToGraph(receivedWaveformGraph, fromJSON: true);
+            ShowPass(testResult.Pass);
+
+            DateTime day = DateTime.ParseExact(Path.GetFileName(Path.GetDirectoryName(file)), "yyyyMMdd", CultureInfo.InvariantCulture);
+            ArrayList dayFiles;
+            PulseRecord[] pulseRecords;
+            new RecordsParser().LoadRecords(day, day, out dayFiles, out pulseRecords);
+            PulseRecord pulseRecord = pulseRecords[dayFiles.IndexOf(file)];
+            receivedWaveformGraph.Clear();
+            receivedWaveformGraph.AddPoints(0, pulseRecord.Voltage.Select(p => (double)p.Y).ToArray());
+        }
+
+        /// <summary>
+        /// Opens the R&R analysis over the checked records of the date range.
+        /// </summary>
+        private void onAnalysisClick(object sender, EventArgs e)
+        {
+            gridRecords.EndEdit();
+            var checkedFiles = new List<string>();
+            foreach (DataGridViewRow row in gridRecords.Rows)
+            {
+                if ((bool)row.Cells[0].Value)
+                    checkedFiles.Add((string)recordFiles[(int)row.Tag]);
+            }
+            if (checkedFiles.Count == 0)
+            {
+                Program.ShowMessageBox(this, "Check the results to analyse in the list first.", "R&R Analysis", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+
+            ArrayList files;
+            PulseRecord[] pulseRecords;
+            new RecordsParser().LoadRecords(dateFrom.Value.Date, dateTo.Value.Date, out files, out pulseRecords);
+            var analysed = new List<PulseRecord>();
+            for (int i = 0; i < files.Count; i++)
+            {
+                if (checkedFiles.Contains((string)files[i]))
+                    analysed.Add(pulseRecords[i]);
+            }
+            new WaveformReproducibilityAnalysisForm(analysed.ToArray()).Show(this);
+        }
+
+        #endregion
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -145,7 +146,7 @@ namespace MeldaRo
             // CSV summaries carry no played ECG name, so this is filled from the main form's
             // current pattern length.
             pulseRecord.ECGPlayed        = MainForm.Instance.patternName.Length.ToString();
-            var config = new CsvConfiguration
+            var config = new CsvConfiguration(CultureInfo.InvariantCulture)
             {
                 HasHeaderRecord = false,
             };
@@ -257,7 +258,7 @@ namespace MeldaRo
                 try
                 {
                     using (var reader = new StreamReader((String)rawDataPaths[i]))
-                    using (var csv = new CsvReader(reader))
+                    using (var csv = new CsvReader(reader, CultureInfo.InvariantCulture))
                     {
                         var records = csv.GetRecords<PulseRawData>();
                         ArrayList values = new ArrayList();
