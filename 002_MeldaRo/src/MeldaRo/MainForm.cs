@@ -275,9 +275,12 @@ namespace MeldaRo
             return "";
         }
 
+        /// <summary>
+        /// Also raised while the form is disposed (the grid drops its rows), when nothing is shown.
+        /// </summary>
         private void onRecordSelectionChanged(object sender, EventArgs e)
         {
-            if (fillingRecords || gridRecords.SelectedRows.Count == 0) return;
+            if (fillingRecords || Disposing || gridRecords.SelectedRows.Count == 0) return;
             int index = (int)gridRecords.SelectedRows[0].Tag;
             string file = (string)recordFiles[index];
             Dictionary<string, string> record = recordsParser.GetSelectDictinary(index);

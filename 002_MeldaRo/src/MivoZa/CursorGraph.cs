@@ -25,6 +25,7 @@ namespace MivoZa
             UnitX = "";
             UnitY = "";
             IsShowContextMenu = false;
+            GraphPane.IsFontsScaled = false;
             GraphPane.Title.IsVisible = false;
             GraphPane.Legend.IsVisible = false;
         }
