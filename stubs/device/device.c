@@ -1,8 +1,8 @@
 /*
  * device.c - stand-in for the DFS400 device driver "device.wtq".
  *
- * A native library with the DFS* entry points that PelbeNor.DFS400 (PelbeNor/DFS400.cs) imports
- * (all Cdecl), written from those callers and from the SDK types in
+ * A native library with the DFS* entry points of PelbeNor.DFS400 (PelbeNor/DFS400.cs, all Cdecl)
+ * that the program calls, written from those callers and from the SDK types in
  * GaldeDex/Mivoza.DFS.SDK100.cs. There is no hardware: the library simulates one analyzer per
  * handle (a malloc'ed struct; the handle is its address).
  *
@@ -62,15 +62,6 @@ typedef struct {                 /* MODEL_INFORMATION, 12 bytes */
     int32_t SerialNumber;        /* 8 */
 } MODEL_INFORMATION;
 
-typedef struct {                 /* HW_INFORMATION, 20 bytes */
-    int32_t FWMajorVersion, FWMinorVersion, FWBuildVersion, HWMajorVersion, HWMinorVersion;
-} HW_INFORMATION;
-
-typedef struct {                 /* CALIBRATION_INFOMATION, 8 bytes */
-    uint32_t CalibrationDate;    /* yyyymmdd as a decimal number */
-    int32_t ShockTimes;
-} CALIBRATION_INFOMATION;
-
 typedef struct {                 /* TEST_RESULT, 32 bytes */
     double J;                    /* 0 */
     int32_t *data;               /* 8: int32 ADC counts */
@@ -113,18 +104,16 @@ typedef struct {                 /* DEMO_SETTING, 56 bytes */
     int32_t ShowMoreRightData;   /* 52 */
 } DEMO_SETTING;
 
-typedef struct __attribute__((packed)) {   /* DFS400.ECG_WAVEFORM, Pack = 1, 84 bytes */
+typedef struct {                 /* the beat of the NSR and AF patterns, times in ms */
     double Frequency, Amplitude, TWave, PWave, STSegment;
     int32_t DCOffsetVariable, DCOffset, TimePeriod, PRInterval, QRSDuration, TDuration,
             QTInterval, PDuration;
-    char Reserved[12];
 } ECG_WAVEFORM;
 
 typedef void (*ConnectedCallback)(int connected);
 typedef void (*OutputSignalCallback)(double time, double amplitude);
 typedef int (*TestResultCallback)(void *result);
 typedef void (*FlashAccessProgressCallback)(void *handle, uint32_t bytes, uint32_t totalBytes);
-typedef void (*FlashUpdteProgressCallback)(int state, uint32_t bytes, uint32_t totalBytes);
 
 _Static_assert(sizeof(MODEL_INFORMATION) == 12, "MODEL_INFORMATION");
 _Static_assert(sizeof(TEST_RESULT) == 32, "TEST_RESULT");
@@ -133,7 +122,6 @@ _Static_assert(sizeof(TEST_RESULT_PBW) == 168, "TEST_RESULT_PBW");
 _Static_assert(sizeof(TEST_RESULT_ABW) == 112, "TEST_RESULT_ABW");
 _Static_assert(sizeof(VARIABLE_ECG_WAVEFORM) == 80, "VARIABLE_ECG_WAVEFORM");
 _Static_assert(sizeof(DEMO_SETTING) == 56, "DEMO_SETTING");
-_Static_assert(sizeof(ECG_WAVEFORM) == 84, "ECG_WAVEFORM");
 
 enum { WF_UNKNOWN, WF_MDP, WF_MUD, WF_MTE, WF_BTE, WF_PBW, WF_RBW, WF_ABW, WF_SAW };
 
@@ -163,14 +151,10 @@ typedef struct dev {
     int stop;                       /* read with LOAD() outside d->mu */
     int running;                    /* a test/output thread is live */
     pthread_t worker;               /* that thread, valid while running */
-    int ecg_on;
     ConnectedCallback conn_cb;
 
-    int serial, load, range, autoseq;
+    int serial, load, range;
     double last_resistance, last_joule;
-    int overrange, shocks;
-    double sig_freq, sig_amp, out_gain;  /* sine/square/triangle; output gain */
-    int nsr_bpm; double nsr_amp;
     unsigned seed;
 
     union {
@@ -183,7 +167,7 @@ typedef struct dev {
     int nreadback;
 
     uint8_t licence[16];
-    char serial_str[32], device_id[32];
+    char serial_str[32];
 } device_t;
 
 #define LOAD(x) __atomic_load_n(&(x), __ATOMIC_SEQ_CST)
@@ -191,7 +175,6 @@ typedef struct dev {
 
 static pthread_mutex_t g_mu = PTHREAD_MUTEX_INITIALIZER;
 static device_t *g_devs;               /* live handles */
-static device_t *g_last;               /* last handle made, for DFSConnect */
 
 /* the flash store, process-wide */
 typedef struct { char name[64]; int rate, size; double *data; } stored_wf;
@@ -322,38 +305,16 @@ void *DFSInit(ConnectedCallback cb)
     if (d->load <= 0) d->load = 50;
     d->range = env_int("DFS_STUB_RANGE", 0) ? 1 : 0;
     d->last_resistance = d->load;
-    d->sig_freq = 1.0;
-    d->sig_amp = 1.0;
-    d->out_gain = 1.0;
-    d->nsr_bpm = 60;
-    d->nsr_amp = 1.0;
     d->seed = (unsigned)time(NULL) ^ (unsigned)(uintptr_t)d;
     snprintf(d->serial_str, sizeof d->serial_str, "DFS400-%06d", d->serial);
-    snprintf(d->device_id, sizeof d->device_id, "D4-0400-%08X", (unsigned)d->serial);
 
     pthread_mutex_lock(&g_mu);
     d->next = g_devs;
     g_devs = d;
-    g_last = d;
     pthread_mutex_unlock(&g_mu);
 
     start_thread(d, connect_thread, d);
     return d;
-}
-
-void *DFSConnect(uint32_t millisecondsTimeout)
-{
-    device_t *d;
-    int ok;
-    pthread_mutex_lock(&g_mu);
-    d = g_last;
-    pthread_mutex_unlock(&g_mu);
-    if (!d) d = DFSInit(NULL);
-    if (!d) return NULL;
-    pthread_mutex_lock(&d->mu);
-    ok = wait_flag(d, &d->connected, 1, (int)(millisecondsTimeout > 600000 ? 600000 : millisecondsTimeout));
-    pthread_mutex_unlock(&d->mu);
-    return ok ? d : NULL;
 }
 
 void DFSFree(void *handle)
@@ -363,7 +324,6 @@ void DFSFree(void *handle)
     pthread_mutex_lock(&g_mu);
     for (pp = &g_devs; *pp; pp = &(*pp)->next)
         if (*pp == d) { *pp = d->next; break; }
-    if (g_last == d) g_last = NULL;
     pthread_mutex_unlock(&g_mu);
 
     pthread_mutex_lock(&d->mu);
@@ -398,42 +358,10 @@ unsigned char DFSGetDeviceInformation(void *handle, MODEL_INFORMATION *info)
     return 1;
 }
 
-unsigned char DFSGetHWInformation(void *handle, HW_INFORMATION *hw)
-{
-    if (!hw) return 0;
-    memset(hw, 0, sizeof *hw);
-    if (!dev_get(handle)) return 0;
-    hw->FWMajorVersion = 1;
-    hw->FWMinorVersion = 2;
-    hw->FWBuildVersion = 3;
-    hw->HWMajorVersion = 1;
-    hw->HWMinorVersion = 0;
-    return 1;
-}
-
-unsigned char DFSGetCalibrationInformation(void *handle, CALIBRATION_INFOMATION *cal)
-{
-    device_t *d = dev_get(handle);
-    if (!cal) return 0;
-    memset(cal, 0, sizeof *cal);
-    if (!d) return 0;
-    cal->CalibrationDate = 20240115u;
-    pthread_mutex_lock(&d->mu);
-    cal->ShockTimes = d->shocks;
-    pthread_mutex_unlock(&d->mu);
-    return 1;
-}
-
 const char *DFSGetSerialNumber(void *handle)
 {
     device_t *d = dev_get(handle);
     return d ? d->serial_str : "";
-}
-
-const char *DFSGetDeviceID(void *handle)
-{
-    device_t *d = dev_get(handle);
-    return d ? d->device_id : "";
 }
 
 void DFSGetDemoMode(void *handle, DEMO_SETTING *demo)
@@ -454,16 +382,6 @@ int DFSGetLoadResistance(void *handle)
     v = d->load;
     pthread_mutex_unlock(&d->mu);
     return v;
-}
-
-int DFSSetLoadResistance(void *handle, int loadResistance)   /* C# bool: 4-byte */
-{
-    device_t *d = dev_get(handle);
-    if (!d || loadResistance <= 0) return 0;
-    pthread_mutex_lock(&d->mu);
-    d->load = loadResistance;
-    pthread_mutex_unlock(&d->mu);
-    return 1;
 }
 
 /* Resistance of the last pulse (the load it was fired into); the load before any pulse. */
@@ -489,16 +407,6 @@ unsigned char DFSGetEnergyMeasurementRange(void *handle, int *range)
     return 1;
 }
 
-unsigned char DFSSetEnergyMeasurementRange(void *handle, int range)
-{
-    device_t *d = dev_get(handle);
-    if (!d || range < 0 || range > 1) return 0;
-    pthread_mutex_lock(&d->mu);
-    d->range = range;
-    pthread_mutex_unlock(&d->mu);
-    return 1;
-}
-
 int DFSGetSampleRate(void *handle)
 {
     (void)handle;
@@ -517,80 +425,6 @@ unsigned char DFSIsOverTemperature(void *handle)
     const char *s = getenv("DFS_STUB_OVERTEMP");
     (void)handle;
     return (s && strcmp(s, "1") == 0) ? 1 : 0;
-}
-
-/* True when the last pulse drove the ADC to its limit. */
-unsigned char DFSIsOverRange(void *handle)
-{
-    device_t *d = dev_get(handle);
-    return d ? (unsigned char)LOAD(d->overrange) : 0;
-}
-
-unsigned char DFSGetECGOnStatus(void *handle)
-{
-    device_t *d = dev_get(handle);
-    return d ? (unsigned char)LOAD(d->ecg_on) : 0;
-}
-
-/* ------------------------------------------------------------------ signal settings -- */
-
-static unsigned char set_double(void *handle, size_t field, double v, double lo, double hi)
-{
-    device_t *d = dev_get(handle);
-    if (!d || !(v > lo && v <= hi)) return 0;
-    pthread_mutex_lock(&d->mu);
-    *(double *)((char *)d + field) = v;
-    pthread_mutex_unlock(&d->mu);
-    return 1;
-}
-#define FIELD(f) offsetof(device_t, f)
-
-unsigned char DFSSetWaveformFrequency(void *h, double f) { return set_double(h, FIELD(sig_freq), f, 0, 1000); }
-unsigned char DFSSetFrequency(void *h, double f)         { return set_double(h, FIELD(sig_freq), f, 0, 1000); }
-unsigned char DFSSetFrequencyEx(void *h, double f)       { return set_double(h, FIELD(sig_freq), f, 0, 1000); }
-unsigned char DFSSetWaveformAmplitude(void *h, double a) { return set_double(h, FIELD(sig_amp), a, 0, 10); }
-unsigned char DFSSetAmplitude(void *h, double a)         { return set_double(h, FIELD(sig_amp), a, 0, 10); }
-unsigned char DFSSetGain(void *h, double g)              { return set_double(h, FIELD(out_gain), g, 0, 100); }
-
-unsigned char DFSSetNSRWaveform(void *handle, int bpm, double amplitude)
-{
-    device_t *d = dev_get(handle);
-    if (!d || bpm < 30 || bpm > 300 || !(amplitude > 0 && amplitude <= 10)) return 0;
-    pthread_mutex_lock(&d->mu);
-    d->nsr_bpm = bpm;
-    d->nsr_amp = amplitude;
-    pthread_mutex_unlock(&d->mu);
-    return 1;
-}
-
-void DFSAutoSeqMode(void *handle, int enable)
-{
-    device_t *d = dev_get(handle);
-    if (d) d->autoseq = enable ? 1 : 0;
-}
-
-/* No raw playback, no firmware update in the stand-in. */
-unsigned char DFSSetPlayRawECG(void *handle, void *playRawData)
-{
-    (void)handle; (void)playRawData;
-    return 0;
-}
-
-int DFSUpdateFwLoadBinFile(void *handle, const char *file, int *mainVer, int *subVer, int *buildVer)
-{
-    (void)handle; (void)file; (void)mainVer; (void)subVer; (void)buildVer;
-    return 0;
-}
-
-int DFSUpdateFwBurnBinFile(void **handle, FlashUpdteProgressCallback cb)
-{
-    (void)handle; (void)cb;
-    return 0;
-}
-
-void DFSMemFree(void *data)
-{
-    free(data);
 }
 
 /* ------------------------------------------------------------------------- licence -- */
@@ -679,8 +513,7 @@ static ECG_WAVEFORM nsr_params(int bpm, double amp)
 
 typedef struct {
     int pattern;
-    ECG_WAVEFORM ew;                /* beat parameters for NSR / AF / adjustable ECG */
-    double sig_freq, sig_amp, gain;
+    ECG_WAVEFORM ew;                /* beat parameters for NSR / AF */
     double beat_t0, beat_len;       /* AF: current irregular beat */
     unsigned k;
     double *cw; int cwn, cwrate;    /* custom waveform copy */
@@ -701,7 +534,7 @@ static double vf(double t, double a)
 
 static double player_value(player_t *p, double t)
 {
-    double f = p->sig_freq, a = p->sig_amp, ph, v = 0;
+    double f = 1.0, ph, v = 0;        /* sine, square, triangle: 1 Hz, 1 mV */
     switch (p->pattern) {
     case 0:  /* VT, 180 bpm wide complexes */
     case 6:  /* VT plus, 240 bpm */
@@ -723,35 +556,28 @@ static double player_value(player_t *p, double t)
         }
         break;
     case 5: v = 0; break;                              /* asystole */
-    case 8: v = a * sin(2 * M_PI * f * t); break;
-    case 9: v = (fmod(t * f, 1.0) < 0.5) ? a : -a; break;
+    case 8: v = sin(2 * M_PI * f * t); break;
+    case 9: v = (fmod(t * f, 1.0) < 0.5) ? 1 : -1; break;
     case 10:
         ph = fmod(t * f, 1.0);
-        v = a * (ph < 0.25 ? 4 * ph : ph < 0.75 ? 2 - 4 * ph : 4 * ph - 4);
+        v = (ph < 0.25 ? 4 * ph : ph < 0.75 ? 2 - 4 * ph : 4 * ph - 4);
         break;
     default:
-        if (p->pattern == -1) {                        /* adjustable ECG (ECG_WAVEFORM) */
-            v = beat_value(&p->ew, fmod(t, beat_period(&p->ew)));
-        } else if (p->pattern >= 17 && p->cw && p->cwn > 0 && p->cwrate > 0) {
+        if (p->pattern >= 17 && p->cw && p->cwn > 0 && p->cwrate > 0) {
             double pos = fmod(t * p->cwrate, (double)p->cwn);
             int i = (int)pos;
             double fr = pos - i, v0 = p->cw[i], v1 = p->cw[(i + 1) % p->cwn];
             v = v0 + (v1 - v0) * fr;
         } else v = 0;                                  /* unknown / empty pattern: flat */
     }
-    return v * p->gain;
+    return v;
 }
 
-static void player_init(player_t *p, device_t *d, int pattern, const ECG_WAVEFORM *ew)
+static void player_init(player_t *p, int pattern)
 {
     memset(p, 0, sizeof *p);
     p->pattern = pattern;
-    pthread_mutex_lock(&d->mu);
-    p->sig_freq = d->sig_freq;
-    p->sig_amp = d->sig_amp;
-    p->gain = d->out_gain;
-    p->ew = ew ? *ew : nsr_params(pattern == 4 ? 80 : d->nsr_bpm, d->nsr_amp);
-    pthread_mutex_unlock(&d->mu);
+    p->ew = nsr_params(pattern == 4 ? 80 : 60, 1.0);
     p->beat_len = 0.75;
     if (pattern >= 17) {
         int idx = pattern - 17;
@@ -931,7 +757,7 @@ static void *fire_pulse(device_t *d)
     long n = pre + body + post, i, start = -1, end = -1;
     double *u = malloc(sizeof(double) * n), *v = malloc(sizeof(double) * n);
     int32_t *raw = malloc(sizeof(int32_t) * n);
-    int range, over = 0;
+    int range;
     span_t p1, p2;
 
     if (!u || !v || !raw) { free(u); free(v); free(raw); return NULL; }
@@ -955,8 +781,8 @@ static void *fire_pulse(device_t *d)
     /* the ADC: counts with +-1 count of noise, clipped to 16 bits */
     for (i = 0; i < n; i++) {
         long c = lround((A * u[i] - VOLT_OFFSET) / VOLT_GAIN) + (long)(rand_r(&d->seed) % 3) - 1;
-        if (c > ADC_MAX) { c = ADC_MAX; over = 1; }
-        if (c < -ADC_MAX) { c = -ADC_MAX; over = 1; }
+        if (c > ADC_MAX) c = ADC_MAX;
+        if (c < -ADC_MAX) c = -ADC_MAX;
         raw[i] = (int32_t)c;
         v[i] = c * VOLT_GAIN + VOLT_OFFSET;
         J += v[i] * v[i] / R / fs;
@@ -1064,8 +890,6 @@ static void *fire_pulse(device_t *d)
     d->pulse = raw;
     d->last_resistance = R;
     d->last_joule = J;
-    STORE(d->overrange, over);
-    d->shocks++;
     pthread_mutex_unlock(&d->mu);
     return &d->result;
 }
@@ -1074,9 +898,7 @@ static void *fire_pulse(device_t *d)
 
 typedef struct {
     device_t *d;
-    int shock;                 /* 1: test (play, then pulse); 0: output only, until stopped */
-    int pattern, timeout_ms, use_ew;
-    ECG_WAVEFORM ew;
+    int pattern, timeout_ms;
     OutputSignalCallback out;
     TestResultCallback res;
 } job_t;
@@ -1095,16 +917,15 @@ static void *test_thread(void *arg)
     pthread_mutex_lock(&d->mu);
     d->worker = pthread_self();
     pthread_mutex_unlock(&d->mu);
-    if (job->shock && job->timeout_ms > 0 && job->timeout_ms / 1000.0 < play_s) {
+    if (job->timeout_ms > 0 && job->timeout_ms / 1000.0 < play_s) {
         play_s = job->timeout_ms / 1000.0;       /* the shock would come after the timeout */
         timed_out = 1;
     }
-    player_init(&pl, d, job->use_ew ? -1 : job->pattern, job->use_ew ? &job->ew : NULL);
-    STORE(d->ecg_on, 1);
+    player_init(&pl, job->pattern);
     clock_gettime(CLOCK_MONOTONIC, &t0);
     for (i = 0; !LOAD(d->stop); i++) {
         double t = (double)i / OUT_RATE;
-        if (job->shock && t >= play_s) break;
+        if (t >= play_s) break;
         if (i % 5 == 0) {                         /* pace in 20 ms steps */
             long ns = (long)(t * 1e9);
             due.tv_sec = t0.tv_sec + ns / 1000000000L;
@@ -1117,10 +938,9 @@ static void *test_thread(void *arg)
             if (job->out && !LOAD(d->stop)) job->out(t, a);
         }
     }
-    STORE(d->ecg_on, 0);
     free(pl.cw);
 
-    if (job->shock && !LOAD(d->stop) && !timed_out) {
+    if (!LOAD(d->stop) && !timed_out) {
         void *r = fire_pulse(d);
         if (r && job->res && !LOAD(d->stop)) job->res(r);   /* the callback's answer is not used */
     }
@@ -1134,8 +954,8 @@ static void *test_thread(void *arg)
     return NULL;
 }
 
-static unsigned char start_job(void *handle, int shock, int pattern, int timeout_ms,
-                               const ECG_WAVEFORM *ew, OutputSignalCallback out, TestResultCallback res)
+unsigned char DFSStartTestEx(void *handle, int pattern, int timeout_ms,
+                             OutputSignalCallback out, TestResultCallback res)
 {
     device_t *d = dev_get(handle);
     job_t *job;
@@ -1153,12 +973,10 @@ static unsigned char start_job(void *handle, int shock, int pattern, int timeout
     job = calloc(1, sizeof *job);
     if (job) {
         job->d = d;
-        job->shock = shock;
         job->pattern = pattern;
         job->timeout_ms = timeout_ms;
         job->out = out;
         job->res = res;
-        if (ew) { job->ew = *ew; job->use_ew = 1; }
     }
     if (!job || !start_thread(d, test_thread, job)) {
         free(job);
@@ -1168,30 +986,6 @@ static unsigned char start_job(void *handle, int shock, int pattern, int timeout
         return 0;
     }
     return 1;
-}
-
-unsigned char DFSStartTestEx(void *handle, int patternNumber, int millisecondsTimeout,
-                             OutputSignalCallback outputSignalCb, TestResultCallback testResultCb)
-{
-    return start_job(handle, 1, patternNumber, millisecondsTimeout, NULL, outputSignalCb, testResultCb);
-}
-
-unsigned char DFSStartTest(void *handle, int patternNumber, int millisecondsTimeout, TestResultCallback testResultCb)
-{
-    return start_job(handle, 1, patternNumber, millisecondsTimeout, NULL, NULL, testResultCb);
-}
-
-/* Plays the pattern until DFSStopTest (no pulse). */
-unsigned char DFSOutputECGEx(void *handle, int patternNumber, OutputSignalCallback outputSignalCb)
-{
-    return start_job(handle, 0, patternNumber, 0, NULL, outputSignalCb, NULL);
-}
-
-/* Plays beats built from the ECG_WAVEFORM parameters until DFSStopTest. */
-unsigned char DFSOutputAdjectECGEx(void *handle, const ECG_WAVEFORM *waveform, OutputSignalCallback outputSignalCb)
-{
-    if (!waveform) return 0;
-    return start_job(handle, 0, -1, 0, waveform, outputSignalCb, NULL);
 }
 
 void DFSStopTest(void *handle)
@@ -1205,24 +999,6 @@ void DFSStopTest(void *handle)
         if (!pthread_equal(d->worker, pthread_self())) wait_flag(d, &d->running, 0, 1000);
     }
     pthread_mutex_unlock(&d->mu);
-}
-
-/* One beat from the ECG_WAVEFORM at 1000 samples/s as ints; value = sample * scale.
- * The buffer is freed with DFSMemFree. */
-int32_t *DFSGenECGWaveform(void *handle, const ECG_WAVEFORM *waveform, int *pECGNum, double *scale)
-{
-    int n, i;
-    int32_t *out;
-    if (pECGNum) *pECGNum = 0;
-    if (scale) *scale = 0.001;
-    if (!dev_get(handle) || !waveform || !pECGNum) return NULL;
-    n = (int)lround(beat_period(waveform) * 1000.0);
-    if (n <= 0 || n > 10000) return NULL;
-    out = malloc(sizeof(int32_t) * n);
-    if (!out) return NULL;
-    for (i = 0; i < n; i++) out[i] = (int32_t)lround(beat_value(waveform, i / 1000.0) / 0.001);
-    *pECGNum = n;
-    return out;
 }
 
 /* ------------------------------------------------------------- variable ECG waveforms -- */

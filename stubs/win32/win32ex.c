@@ -4,7 +4,6 @@
  *
  *   LoadLibrary(path)          dlopen(path, RTLD_NOW); a path with '\' is retried with '/'
  *   GetProcAddress(lib, name)  dlsym
- *   FreeLibrary(lib)           dlclose, 1 on success
  *   GetWindowLong(hwnd, index) the value last stored for (hwnd, index), 0 if none
  *   SetWindowLong(hwnd, index, value) stores it and returns the previous value
  *   SetWindowPos(...)          nothing to move under this stand-in; returns 1
@@ -40,12 +39,6 @@ void *GetProcAddress(void *module, const char *name)
 {
     if (!module || !name) return NULL;
     return dlsym(module, name);
-}
-
-int FreeLibrary(void *module)
-{
-    if (!module) return 0;
-    return dlclose(module) == 0 ? 1 : 0;
 }
 
 typedef struct { void *hwnd; int index; int value; } window_long;
