@@ -482,11 +482,11 @@ namespace IxvoMex
 		}
         public void selectedMoveLeft()
         {
-            values[movingPin].Value -= 1 / (Width - (margin << 1)) + Min;
+            values[movingPin].Value -= (Max - Min) / (Width - (margin << 1));
         }
         public void selectedMoveRight()
         {
-            values[movingPin].Value += 1 / (Width - (margin << 1)) + Min;
+            values[movingPin].Value += (Max - Min) / (Width - (margin << 1));
         }
 
 	}

@@ -4,7 +4,7 @@
  * Win32Ex.WindowAPI.LoadLibrary/GetProcAddress.
  *
  * Exports (Cdecl), each given the program's PluginEngineHandler by reference:
- *   FormLoaded(h)     resets the counter
+ *   FormLoaded(h)     does nothing: the numbering goes on for as long as the program runs
  *   PulseReceived(h)  counts the pulse and hands back "AutoNumber_0001", "AutoNumber_0002", ...
  *                     through h->SetResultFileName (4 digits, wrapping after 9999)
  *
@@ -21,7 +21,6 @@ static int g_counter;
 void FormLoaded(PluginEngineHandler *h)
 {
     (void)h;
-    g_counter = 0;
 }
 
 void PulseReceived(PluginEngineHandler *h)

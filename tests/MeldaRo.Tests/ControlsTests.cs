@@ -18,6 +18,33 @@ namespace MeldaRo.Tests
             Assert.Equal(Color.FromArgb(red, green, 100), color);
         }
 
+        private class PaintedIndicator : TemperatureIndicator
+        {
+            public System.Drawing.Bitmap PaintPart(System.Drawing.Rectangle clip)
+            {
+                var bitmap = new System.Drawing.Bitmap(Width, Height);
+                using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                    OnPaint(new PaintEventArgs(g, clip));
+                return bitmap;
+            }
+        }
+
+        [Fact]
+        public void ARepaintOfPartOfTheIndicatorDrawsTheFillAtItsFullLength()
+        {
+            using (var panel = new Panel())
+            {
+                var indicator = new PaintedIndicator { Size = new System.Drawing.Size(300, 20), BackColor = Color.White };
+                panel.Controls.Add(indicator);
+                indicator.Temperature = 60;
+
+                // 60 degrees fills half of the 294 px inside the rim, to x = 150.
+                var bitmap = indicator.PaintPart(new System.Drawing.Rectangle(0, 0, 120, 20));
+                Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(20, 10).ToArgb());
+                Assert.Equal(bitmap.GetPixel(20, 10), bitmap.GetPixel(140, 10));
+            }
+        }
+
         [Fact]
         public void ECGSignalGraphSamplingWrapsTheTimeAndStartsANewSweep()
         {

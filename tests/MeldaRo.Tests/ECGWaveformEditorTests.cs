@@ -13,7 +13,7 @@ namespace MeldaRo.Tests
 {
     public class ECGWaveformEditorTests : IDisposable
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "j6-" + Guid.NewGuid().ToString("N"));
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "ecg-editor-" + Guid.NewGuid().ToString("N"));
         private readonly MainForm main;
 
         public ECGWaveformEditorTests()
@@ -58,13 +58,15 @@ namespace MeldaRo.Tests
             TestSupport.Find<Button>(form, button).PerformClick();
         }
 
-        private static Action<Form> AddFile(string name, string path, int channel = 0)
+        private static Action<Form> AddFile(string name, string path, int channel = 0, decimal start = 0, decimal end = 0)
         {
             return f =>
             {
                 TestSupport.Find<TextBox>(f, "textName").Text = name;
                 TestSupport.Find<TextBox>(f, "textFile").Text = path;
                 TestSupport.Find<ComboBox>(f, "comboChannel").SelectedIndex = channel;
+                TestSupport.Find<NumericUpDown>(f, "numStart").Value = start;
+                TestSupport.Find<NumericUpDown>(f, "numEnd").Value = end;
                 Click(f, "btnOK");
             };
         }
@@ -88,7 +90,7 @@ namespace MeldaRo.Tests
             using (var dialogs = new DialogDriver())
             {
                 dialogs.On<ECGWaveformEditorForm>(Idle, f => Click(f, "btnAdd"));
-                dialogs.On<ECGWaveformEditorAddForm>(f => true, AddFile("Alpha", fileA));
+                dialogs.On<ECGWaveformEditorAddForm>(f => true, AddFile("Alpha", fileA, 0, 0.2m, 1.0m));
                 dialogs.On<ECGWaveformEditorForm>(Idle, f => Click(f, "btnAdd"));
                 dialogs.On<ECGWaveformEditorAddForm>(f => true, AddFile("Beta", fileB, 1));
                 dialogs.On<ECGWaveformEditorForm>(f => Idle(f) && TestSupport.Find<ListBox>(f, "listWaveform").Items.Count == 2, f => Click(f, "btnSave"));
@@ -101,11 +103,30 @@ namespace MeldaRo.Tests
             ECGWaveform[] saved = DFS400.GetVariableECGWaveform(main.DeviceHandle, true, null);
             Assert.Equal(new[] { "Alpha", "Beta" }, saved.Select(w => w.Name));
             Assert.Equal(new uint[] { 500, 250 }, saved.Select(w => w.SampleRate));
-            Assert.Equal(alpha, saved[0].Data);
+            // Alpha read from 0.2 s to 1.0 s at 500 Hz.
+            Assert.Equal(alpha.Skip(100).Take(401), saved[0].Data);
             // Beta peaks at 10 mV: fitted to the device's range, the shape kept.
             Assert.Equal(beta.Select(v => v / 2), saved[1].Data, new Tolerance(1e-9));
             var menu = (ContextMenuStrip)typeof(MainForm).GetField("menuPattern", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
             Assert.Equal(new[] { "Alpha", "Beta" }, menu.Items.Cast<ToolStripItem>().Skip(menu.Items.Count - 2).Select(i => i.Text));
+
+            // Beta chosen, then Alpha removed: Start plays Beta from its new place; once Beta is gone, NSR.
+            // A click on a menu item raises the menu's ItemClicked (Mono's PerformClick does not).
+            typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items[menu.Items.Count - 1]) });
+            using (var dialogs = new DialogDriver())
+            {
+                dialogs.On<ECGWaveformEditorForm>(Idle, f => { Click(f, "btnRemove"); Click(f, "btnSave"); });
+                dialogs.On<Form>(f => f.Text == "Save", f => f.DialogResult = DialogResult.Yes);
+                dialogs.On<ECGWaveformEditorForm>(Idle, f => f.Close());
+                TestSupport.Find<Button>(main, "btnECGEditor").PerformClick();
+            }
+            FieldInfo pattern = typeof(MainForm).GetField("patternNumber", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal((int)ECGPattern.ECGPatternCustom1, pattern.GetValue(main));
+            Assert.Equal("Start: Beta", TestSupport.Find<Button>(main, "btnStart").Text);
+            main.variableWaveform = new ECGWaveform[0];
+            main.UpdateAutoListText();
+            Assert.Equal((int)ECGPattern.ECGPatternNSR, pattern.GetValue(main));
+            Assert.Equal("Start: NSR", TestSupport.Find<Button>(main, "btnStart").Text);
         }
 
         [Theory]
@@ -178,18 +199,6 @@ namespace MeldaRo.Tests
                 Assert.True(editor.IsDisposed);
                 Assert.Equal(reorder, asked);
             }
-        }
-
-        [Theory]
-        [InlineData(0.2, 0.5, 20, 31)]
-        [InlineData(0.5, 0, 50, 50)]
-        public void ECGRawReadsTheSamplesBetweenStartAndEnd(double start, double end, int first, int count)
-        {
-            string path = WriteFile("raw.csv", 100, Samples(100, n => n));
-            uint rate;
-            double[] data = ECGRaw.GetWaveformRawData(RawFormat.MivoZa, path, start, end, out rate);
-            Assert.Equal(100u, rate);
-            Assert.Equal(Samples(count, n => first + n), data);
         }
 
         private class Tolerance : IEqualityComparer<double>

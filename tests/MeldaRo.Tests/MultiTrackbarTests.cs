@@ -45,6 +45,13 @@ namespace MeldaRo.Tests
                 Assert.Equal(20, bar.ThumbValues[0].Value);
                 Assert.Equal(60, bar.ThumbValues[1].Value);
                 Assert.Equal(1, changes);
+
+                // The pressed thumb steps by one pixel's worth of value.
+                bar.selectedMoveRight();
+                Assert.Equal(60.5, bar.ThumbValues[1].Value);
+                bar.selectedMoveLeft();
+                bar.selectedMoveLeft();
+                Assert.Equal(59.5, bar.ThumbValues[1].Value);
             }
         }
 

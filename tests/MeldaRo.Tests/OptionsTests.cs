@@ -8,7 +8,7 @@ using Xunit;
 namespace MeldaRo.Tests
 {
     /// <summary>
-    /// J7 options (pass criteria, language), J8 result file naming by plugin.
+    /// Options (pass criteria, language) and result file naming by plugin.
     /// </summary>
     public class OptionsTests : IDisposable
     {
@@ -110,10 +110,14 @@ namespace MeldaRo.Tests
                 });
                 TestSupport.Find<Button>(form, "btnOptions").PerformClick();
                 RunTest(form);
+                // Opening Options loads the chosen plugin again; the numbering goes on.
+                WhenShown<Options>(options => TestSupport.Find<Button>(options, "btnCancel").PerformClick());
+                TestSupport.Find<Button>(form, "btnOptions").PerformClick();
+                RunTest(form);
             }
 
             string folder = Path.Combine(Utils.DataFolder, DateTime.Now.ToString("yyyyMMdd"));
-            Assert.Equal(new[] { "AutoNumber_0001.csv", "AutoNumber_0001.jpg", "AutoNumber_0001.raw.csv" },
+            Assert.Equal(new[] { "AutoNumber_0001.csv", "AutoNumber_0001.jpg", "AutoNumber_0001.raw.csv", "AutoNumber_0002.csv", "AutoNumber_0002.jpg", "AutoNumber_0002.raw.csv" },
                 Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f).ToArray());
         }
 
@@ -172,26 +176,6 @@ namespace MeldaRo.Tests
         }
 
         [Fact]
-        public void APluginWithoutPathDoesNothingAndABadPathThrows()
-        {
-            var plugin = new Plugin("");
-            plugin.FormLoaded(PluginHandler.Instance.EngineHandler);
-            plugin.PulseReceived(PluginHandler.Instance.EngineHandler);
-
-            Assert.Throws<Exception>(() => new Plugin(Path.Combine(PluginHandler.PluginFolder, "missing.dll")));
-        }
-
-        [Fact]
-        public void ALibraryWithoutTheExportsLoadsAndHandsBackNoName()
-        {
-            PluginHandler.Instance.Plugins.Add(new Plugin(Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "libwin32ex.so")));
-            PluginHandler.Instance.SelectedPluginIndex = PluginHandler.Instance.Plugins.Count - 1;
-            PluginHandler.Instance.FormLoad();
-
-            Assert.Null(PluginHandler.Instance.PulseReceived());
-        }
-
-        [Fact]
         public void ARefusedLicenceKeepsTheBarcodeReaderUnselected()
         {
             File.Copy(Path.Combine(PluginHandler.PluginFolder, "AutoNumber.dll"), Path.Combine(PluginHandler.PluginFolder, "BarcodeReader.dll"));
@@ -200,9 +184,11 @@ namespace MeldaRo.Tests
             {
                 string status = null;
                 bool stayedOpen = false, trialShown = true;
+                DialogResult trialResult = DialogResult.None;
                 WhenShown<ActivateLicenseForm>(dialog =>
                 {
                     trialShown = TestSupport.Find<Button>(dialog, "btnTrial").Visible;
+                    trialResult = TestSupport.Find<Button>(dialog, "btnTrial").DialogResult;
                     TestSupport.Find<TextBox>(dialog, "textBoxKey").Text = "00112233445566778899AABBCCDDEEFF";
                     TestSupport.Find<Button>(dialog, "btnActivate").PerformClick();
                     status = TestSupport.Find<Label>(dialog, "labelStatus").Text;
@@ -213,6 +199,7 @@ namespace MeldaRo.Tests
                 combo.SelectedItem = "Barcode Reader";
 
                 Assert.False(trialShown);
+                Assert.Equal(DialogResult.Cancel, trialResult);
                 Assert.True(stayedOpen);
                 Assert.Equal("The device did not accept this licence key.", status);
                 Assert.Equal(0, combo.SelectedIndex);

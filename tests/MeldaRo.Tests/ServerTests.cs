@@ -23,13 +23,13 @@ namespace MeldaRo.Tests
             int port = FreePort();
             server = new StandInServer("http://127.0.0.1:" + port + "/", root);
             server.Start();
-            Settings.Default.ServerURL = "http://127.0.0.1:" + port;
+            Settings.Default["ServerURL"] = "http://127.0.0.1:" + port;
         }
 
         public void Dispose()
         {
             server.Dispose();
-            Settings.Default.ServerURL = oldUrl;
+            Settings.Default["ServerURL"] = oldUrl;
             if (Directory.Exists(root)) Directory.Delete(root, true);
         }
 

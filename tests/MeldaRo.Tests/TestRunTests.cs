@@ -13,7 +13,7 @@ using ZedGraph;
 namespace MeldaRo.Tests
 {
     /// <summary>
-    /// J2 run a test, J3 voltage/current display.
+    /// Running a test, and the voltage/current display.
     /// </summary>
     public class TestRunTests : IDisposable
     {

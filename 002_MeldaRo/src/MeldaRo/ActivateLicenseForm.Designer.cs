@@ -60,7 +60,7 @@ namespace MeldaRo
             // 
             // btnTrial
             // 
-            this.btnTrial.DialogResult = System.Windows.Forms.DialogResult.Ignore;
+            this.btnTrial.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnTrial.Location = new System.Drawing.Point(231, 106);
             this.btnTrial.Name = "btnTrial";
             this.btnTrial.Size = new System.Drawing.Size(75, 26);

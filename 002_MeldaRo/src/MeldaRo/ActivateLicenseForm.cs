@@ -8,7 +8,8 @@ namespace MeldaRo
 {
     /// <summary>
     /// Enters a licence key into the device (16 bytes, typed as 32 hex digits). OK only when the
-    /// device reports the licence after the key is written; Ignore is the trial choice.
+    /// device reports the licence after the key is written; the trial choice grants nothing and
+    /// closes it as Cancel.
     /// </summary>
     public partial class ActivateLicenseForm : Form
     {
@@ -22,11 +23,6 @@ namespace MeldaRo
         {
             InitializeComponent();
             this.UpdateFormIcon();
-            if (trialExpired)
-            {
-                labelPrompt.Text = "The trial period has ended. Enter the licence key of this device.";
-                btnTrial.Enabled = false;
-            }
         }
 
         private void onActivateClick(object sender, EventArgs e)

@@ -224,6 +224,7 @@ namespace MeldaRo
 
         /// <summary>
         /// Rebuilds the Start menu: the ECG patterns, then the device's custom waveforms by name.
+        /// A chosen custom waveform is found again by its name; when it is gone, NSR is chosen.
         /// </summary>
         public void UpdateAutoListText()
         {
@@ -238,9 +239,16 @@ namespace MeldaRo
                 for (int i = 0; i < variableWaveform.Length; i++)
                     menuPattern.Items.Add(variableWaveform[i].Name).Tag = (int)ECGPattern.ECGPatternCustom1 + i;
             }
+            if (patternNumber >= (int)ECGPattern.ECGPatternCustom1)
+            {
+                int index = variableWaveform == null ? -1 : Array.FindIndex(variableWaveform, w => w.Name == patternName);
+                patternNumber = index == -1 ? (int)ECGPattern.ECGPatternNSR : (int)ECGPattern.ECGPatternCustom1 + index;
+                if (index == -1) patternName = ECGPattern.ECGPatternNSR.ToString().Replace("ECGPattern", "");
+                btnStart.Text = "Start: " + patternName;
+            }
         }
 
-        #region Saved results (J4) and R&R analysis (J5)
+        #region Saved results and R&R analysis
 
         private RecordsParser recordsParser = new RecordsParser();
         // The record files listed, as RecordsParser found them; each row's Tag is its index here.

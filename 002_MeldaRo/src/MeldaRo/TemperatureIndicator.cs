@@ -109,7 +109,7 @@ namespace MeldaRo
             // Fills with the parent colour so the corners outside the rounded ends match the
             // surroundings.
             g.Clear(Parent.BackColor);
-            Rectangle rc = e.ClipRectangle;
+            Rectangle rc = ClientRectangle;
             DrawEllipseRectangle(g, new SolidBrush(BackColor), rc);
             // Leaves a 3-pixel rim of the track colour around the fill.
             rc.Inflate(-3, -3);

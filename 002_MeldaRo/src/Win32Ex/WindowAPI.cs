@@ -11,12 +11,7 @@ namespace Win32Ex
     {
         public enum WindowLongType
         {
-            GWL_WNDPROC = -4,
-            GWL_HINSTANCE = -6,
-            GWL_ID = -12,
-            GWL_STYLE = -16,
-            GWL_EXSTYLE = -20,
-            GWL_USERDATA = -21
+            GWL_EXSTYLE = -20
         }
 
         public const int SWP_NOSIZE = 0x0001;

@@ -1,7 +1,7 @@
 namespace MeldaRo.Properties
 {
     /// <summary>
-    /// The program's settings (MeldaRo.exe.config); a test or a user config may change them.
+    /// The program's settings, read from the running exe's config; a test may change them.
     /// </summary>
     internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase
     {
@@ -12,12 +12,11 @@ namespace MeldaRo.Properties
             get { return defaultInstance; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("http://service.example:5002")]
         public string ServerURL
         {
             get { return ((string)(this["ServerURL"])); }
-            set { this["ServerURL"] = value; }
         }
     }
 }
