@@ -1,8 +1,8 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using ZedGraph;
-using Color = System.Drawing.Color;
 
 namespace MeldaRo.Tests
 {
@@ -20,10 +20,10 @@ namespace MeldaRo.Tests
 
         private class PaintedIndicator : TemperatureIndicator
         {
-            public System.Drawing.Bitmap PaintPart(System.Drawing.Rectangle clip)
+            public Bitmap PaintPart(Rectangle clip)
             {
-                var bitmap = new System.Drawing.Bitmap(Width, Height);
-                using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                var bitmap = new Bitmap(Width, Height);
+                using (var g = Graphics.FromImage(bitmap))
                     OnPaint(new PaintEventArgs(g, clip));
                 return bitmap;
             }
@@ -34,12 +34,12 @@ namespace MeldaRo.Tests
         {
             using (var panel = new Panel())
             {
-                var indicator = new PaintedIndicator { Size = new System.Drawing.Size(300, 20), BackColor = Color.White };
+                var indicator = new PaintedIndicator { Size = new Size(300, 20), BackColor = Color.White };
                 panel.Controls.Add(indicator);
                 indicator.Temperature = 60;
 
                 // 60 degrees fills half of the 294 px inside the rim, to x = 150.
-                var bitmap = indicator.PaintPart(new System.Drawing.Rectangle(0, 0, 120, 20));
+                var bitmap = indicator.PaintPart(new Rectangle(0, 0, 120, 20));
                 Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(20, 10).ToArgb());
                 Assert.Equal(bitmap.GetPixel(20, 10), bitmap.GetPixel(140, 10));
             }
