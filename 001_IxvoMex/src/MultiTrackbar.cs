@@ -146,15 +146,18 @@ namespace IxvoMex
 				e.Graphics.DrawString(maxStr, this.Font, brush, (this.ClientRectangle.Width - maxSf.Width)/2, 0);
 				e.Graphics.DrawString(minStr, this.Font, brush, (this.ClientRectangle.Width - minSf.Width)/2, this.ClientRectangle.Bottom - margin);
 			}
+			brush.Dispose();
 			
 			RectangleF barRect = new RectangleF((this.ClientRectangle.Width - 4) / 2f, margin, 4, this.ClientRectangle.Height - maxSf.Height - minSf.Height);
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(214, 214, 214)), barRect);
+            using (Brush barBrush = new SolidBrush(Color.FromArgb(214, 214, 214)))
+                e.Graphics.FillRectangle(barBrush, barRect);
             
 
 			barRect = new RectangleF((this.ClientRectangle.Width - 4) / 2f + 1, margin + 1, 2, this.ClientRectangle.Height - (margin << 1) - 2);
             e.Graphics.FillRectangle(Brushes.White, barRect);
 
 			float x = (this.ClientRectangle.Width - 4) / 2f - 3;
+			Brush disabledBrush = new SolidBrush(Color.FromArgb(160, 160, 160));
 			for (int i = 0; i < values.Length; i++)
 			{
 				// Max is at the top. With Min 0, Max 100, value 25, a bar top of 15 and a height
@@ -174,7 +177,7 @@ namespace IxvoMex
 				}
 
 				// A thumb is drawn grey when either the control or the item is disabled.
-				Brush triangleBrush = Enabled && values[i].Enabled ? values[i].ItemBrush : new SolidBrush(Color.FromArgb(160, 160, 160));
+				Brush triangleBrush = Enabled && values[i].Enabled ? values[i].ItemBrush : disabledBrush;
 				e.Graphics.FillPolygon(triangleBrush, points, FillMode.Winding);
 
                 SizeF itemStrSize = e.Graphics.MeasureString(values[i].Text, this.Font);
@@ -187,6 +190,7 @@ namespace IxvoMex
 					e.Graphics.DrawString(values[i].Text, this.Font, triangleBrush, x - itemStrSize.Width, y - itemStrSize.Height / 2);
 				}
 			}
+			disabledBrush.Dispose();
 		}
 
 		private void DoPaintHorizontal(object sender, PaintEventArgs e)
@@ -204,6 +208,7 @@ namespace IxvoMex
                 e.Graphics.DrawString(maxStr, this.Font, brush, this.ClientRectangle.Right-maxSf.Width, 0);
                 e.Graphics.DrawString(minStr, this.Font, brush, 0, 0);
 			}
+            brush.Dispose();
 			
             // Thumb positions use barRect's width. The bar image is drawn 12 pixels wider.
             Rectangle barRect = new Rectangle(this.ClientRectangle.Left + margin + 1, descend - 8, this.ClientRectangle.Width - margin * 2, 20);
@@ -212,6 +217,7 @@ namespace IxvoMex
             e.Graphics.DrawImage(barFigure, length_Bar);
             int Bar_minLimit = 0;
             int Bar_maxLimit = 0;
+            Brush spanBrush = new SolidBrush(Color.FromArgb(68, 122, 226));
             for (int i = 0; i < values.Length; i++)
 			{
                   // With Min 0, Max 100, width 201 and margin 10, barRect is 181 wide from 11, so
@@ -230,7 +236,7 @@ namespace IxvoMex
                       Bar_maxLimit = x-9;
                   }
                 // Only the thumb flagged by onMouseMove uses its own brush for the label.
-                Brush triangleBrush = values[i].ChangeColor && Enabled && values[i].Enabled ? values[i].ItemBrush : new SolidBrush(Color.FromArgb(68, 122, 226));
+                Brush triangleBrush = values[i].ChangeColor && Enabled && values[i].Enabled ? values[i].ItemBrush : spanBrush;
                 SizeF itemStrSize = e.Graphics.MeasureString(values[i].Text, this.Font);
                 // The label is centred under the thumb but shifted left so it ends at the right
                 // edge.
@@ -238,7 +244,8 @@ namespace IxvoMex
                 e.Graphics.DrawString(values[i].Text, this.Font, triangleBrush, txt, descend+14);
             }
             Rectangle Color_Bar = new Rectangle(Math.Min(Bar_minLimit,Bar_maxLimit) + this.ClientRectangle.Left + (int)margin+7,descend-2,Math.Abs(Bar_minLimit-Bar_maxLimit)-13,7);
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(68, 122, 226)), Color_Bar);
+            e.Graphics.FillRectangle(spanBrush, Color_Bar);
+            spanBrush.Dispose();
 		}
 //////////////////////////////////////////////////////////////////////////
 
@@ -467,7 +474,7 @@ namespace IxvoMex
 			values[movingPin].Value = value;
             // Only the dragged thumb gets ChangeColor, so only its label is painted with this
             // brush.
-            values[movingPin].ItemBrush = new SolidBrush(Color.FromArgb(0, 0, 255));
+            values[movingPin].ItemBrush = Brushes.Blue;
             for (int i = 0; i < values.Length; i++)
             {
                 if (i == movingPin)

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using FormControlEx;
@@ -52,6 +53,37 @@ namespace MeldaRo.Tests
 
             Assert.Equal("DFS_{N}001", box.Text);
             Assert.Equal(7, box.SelectionStart);
+        }
+
+        [Fact]
+        public void CenterToCentresTheFormOverAControlInsideAContainer()
+        {
+            using (var host = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(200, 150), Size = new Size(500, 400) })
+            using (var dialog = new Form { Size = new Size(200, 100) })
+            {
+                var panel = new Panel { Location = new Point(100, 80), Size = new Size(300, 200) };
+                var button = new Button { Location = new Point(50, 40), Size = new Size(100, 30) };
+                panel.Controls.Add(button);
+                host.Controls.Add(panel);
+                host.Show();
+
+                dialog.CenterTo(button);
+
+                Point buttonOnScreen = panel.PointToScreen(button.Location);
+                Assert.Equal(new Point(buttonOnScreen.X - 50, buttonOnScreen.Y - 35), dialog.Location);
+            }
+        }
+
+        [Fact]
+        public void AdjustDropDownWidthFitsTheWidestItemAndLeavesAnEmptyListAsItIs()
+        {
+            var combo = new ComboBox { DropDownWidth = 80 };
+            ControlEx.AdjustDropDownWidth(combo);
+            Assert.Equal(80, combo.DropDownWidth);
+
+            combo.Items.AddRange(new object[] { "a", "a much longer item" });
+            ControlEx.AdjustDropDownWidth(combo);
+            Assert.Equal(TextRenderer.MeasureText("a much longer item", combo.Font).Width, combo.DropDownWidth);
         }
 
         [Fact]

@@ -107,6 +107,9 @@ namespace MeldaRo.Tests
             Assert.Equal(alpha.Skip(100).Take(401), saved[0].Data);
             // Beta peaks at 10 mV: fitted to the device's range, the shape kept.
             Assert.Equal(beta.Select(v => v / 2), saved[1].Data, new Tolerance(1e-9));
+            // The list as MainForm reads it, without the samples, goes to the device with none;
+            // the device refuses it.
+            Assert.False(DFS400.SaveVariableECGWaveform(main.DeviceHandle, DFS400.GetVariableECGWaveform(main.DeviceHandle, false, null), null));
             var menu = (ContextMenuStrip)typeof(MainForm).GetField("menuPattern", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
             Assert.Equal(new[] { "Alpha", "Beta" }, menu.Items.Cast<ToolStripItem>().Skip(menu.Items.Count - 2).Select(i => i.Text));
 

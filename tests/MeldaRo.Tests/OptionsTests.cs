@@ -37,7 +37,7 @@ namespace MeldaRo.Tests
         /// <summary>
         /// Runs act on the first shown form of type T, from the message loop of a modal dialog.
         /// </summary>
-        static void WhenShown<T>(Action<T> act) where T : Form
+        static Timer WhenShown<T>(Action<T> act) where T : Form
         {
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -48,6 +48,7 @@ namespace MeldaRo.Tests
                 act(form);
             };
             timer.Start();
+            return timer;
         }
 
         static void RunTest(MainForm form)
@@ -202,6 +203,18 @@ namespace MeldaRo.Tests
                 Assert.Equal(DialogResult.Cancel, trialResult);
                 Assert.True(stayedOpen);
                 Assert.Equal("The device did not accept this licence key.", status);
+                Assert.Equal(0, combo.SelectedIndex);
+                Assert.Equal(-1, PluginHandler.Instance.SelectedPluginIndex);
+
+                // The reader chosen while a licence was there: showing the page again opens no
+                // licence dialog and shows the default entry.
+                bool dialogShown = false;
+                using (WhenShown<ActivateLicenseForm>(dialog => { dialogShown = true; dialog.Close(); }))
+                {
+                    PluginHandler.Instance.SelectedPluginIndex = PluginHandler.Instance.Plugins.FindIndex(p => p.Name == "BarcodeReader");
+                    naming.UpdateText();
+                }
+                Assert.False(dialogShown);
                 Assert.Equal(0, combo.SelectedIndex);
                 Assert.Equal(-1, PluginHandler.Instance.SelectedPluginIndex);
             }

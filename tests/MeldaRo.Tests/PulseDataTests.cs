@@ -38,13 +38,13 @@ namespace MeldaRo.Tests
         [Fact]
         public void WaveformRawDataCloneCopiesTheSamplesAndAnInvalidOneGivesAnEmptyClone()
         {
-            var raw = new WaveformRawData(1000, new[] { 1.0, 2.0 }, null);
+            var raw = new WaveformRawData(1000, new[] { 1.0, 2.0 }, null) { OutputMethod = 2, Signal = 3 };
 
             var clone = (WaveformRawData)raw.Clone();
             clone.Data[0] = 5;
 
             Assert.Equal(new[] { 1.0, 2.0 }, raw.Data);
-            Assert.Equal(1000, clone.SampleRate);
+            Assert.Equal(new[] { 1000.0, 2, 3 }, new[] { clone.SampleRate, clone.OutputMethod, clone.Signal });
 
             var empty = (WaveformRawData)new WaveformRawData(1000, new double[0], null).Clone();
             Assert.Null(empty.Data);

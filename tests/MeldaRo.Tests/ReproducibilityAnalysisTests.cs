@@ -50,18 +50,39 @@ namespace MeldaRo.Tests
             return double.NaN;
         }
 
+        static double PeakX(IPointList curve)
+        {
+            return Enumerable.Range(0, curve.Count).Select(i => curve[i]).OrderByDescending(p => p.Y).First().X;
+        }
+
+        /// <summary>
+        /// Drags the anchor from the peak of a curve, where it starts, down to the level on that
+        /// curve's rising edge; returns where the anchor lands, in data units.
+        /// </summary>
+        static PointPair DragAnchor(WaveformReproducibilityGraph waveforms, IPointList curve, double level)
+        {
+            PointPair peak = Enumerable.Range(0, curve.Count).Select(i => curve[i]).OrderByDescending(p => p.Y).First();
+            Mouse(waveforms, "Down", Pixel(waveforms, peak.X, peak.Y));
+            PointF target = Pixel(waveforms, RisingCrossing(curve, level), level);
+            double anchorX, anchorY;
+            waveforms.GraphPane.ReverseTransform(new PointF((float)Math.Round(target.X), (float)Math.Round(target.Y)), out anchorX, out anchorY);
+            Mouse(waveforms, "Move", target);
+            Mouse(waveforms, "Up", target);
+            return new PointPair(anchorX, anchorY);
+        }
+
         [Fact]
         public void TheCheckedRecordsAreAnalysedAndTheirCurvesAlignOnTheDraggedAnchor()
         {
             using (var day = new SavedDay())
             using (var form = TestSupport.ConnectedMainForm())
             {
-                // The same pulse, 0.3 ms later in each record.
+                // The same pulse, 0.1 ms later in each record.
                 double[] pulse = { 0, 20, 60, 100, 80, 60, 40, 20, 0 };
                 for (int k = 0; k < 3; k++)
                 {
                     string name = "r" + k;
-                    day.Raw(name, Enumerable.Repeat(0.0, 3 * k).Concat(pulse).Concat(Enumerable.Repeat(0.0, 6 - 3 * k)).ToArray());
+                    day.Raw(name, Enumerable.Repeat(0.0, k).Concat(pulse).Concat(Enumerable.Repeat(0.0, 6 - k)).ToArray());
                     day.Csv(name, "Defibrillation Waveform, Monophasic Damped", "Joule, 100.00 J");
                     day.Json(name, "Defibrillation Waveform", "Monophasic Damped", "Joule", (100 + k) + ".00 J", "Start Position", "0", "End Position", "15");
                 }
@@ -79,21 +100,48 @@ namespace MeldaRo.Tests
                     Assert.Equal(3, trend.GraphPane.CurveList[0].Points.Count);
                     SelectRange(trend, 0, 2);
                     Assert.Equal(3, waveforms.GraphPane.CurveList.Count);
+                    // Before the anchor is moved, the curves line up on their peaks.
+                    IPointList first = waveforms.GraphPane.CurveList[0].Points;
+                    foreach (CurveItem curve in waveforms.GraphPane.CurveList)
+                        Assert.Equal(PeakX(first), PeakX(curve.Points), 4);
 
                     // The anchor starts on the peak of the first curve and is dragged down to half
                     // height on that curve's rising edge.
-                    IPointList first = waveforms.GraphPane.CurveList[0].Points;
-                    PointPair peak = Enumerable.Range(0, first.Count).Select(i => first[i]).First(p => p.Y == 100);
-                    Mouse(waveforms, "Down", Pixel(waveforms, peak.X, peak.Y));
-                    PointF target = Pixel(waveforms, RisingCrossing(first, 50), 50);
-                    double anchorX, anchorY;
-                    waveforms.GraphPane.ReverseTransform(new PointF((float)Math.Round(target.X), (float)Math.Round(target.Y)), out anchorX, out anchorY);
-                    Mouse(waveforms, "Move", target);
-                    Mouse(waveforms, "Up", target);
+                    PointPair anchor = DragAnchor(waveforms, first, 50);
 
                     Assert.True(waveforms.IsAnchorEnabled);
                     foreach (CurveItem curve in waveforms.GraphPane.CurveList)
-                        Assert.Equal(anchorX, RisingCrossing(curve.Points, anchorY), 4);
+                        Assert.Equal(anchor.X, RisingCrossing(curve.Points, anchor.Y), 4);
+                }
+            }
+        }
+
+        [Fact]
+        public void EachCurveStaysWithItsRecordWhateverItsLengthOrTrigger()
+        {
+            using (var form = TestSupport.ConnectedMainForm())
+            {
+                // A small pulse that never reaches the anchor's level, longer than the two others.
+                double[][] volts = {
+                    new double[] { 0, 5, 10, 20, 10, 5, 0, 0, 0, 0, 0, 0 },
+                    new double[] { 0, 20, 60, 100, 60, 20, 0, 0, 0 },
+                    new double[] { 0, 0, 20, 60, 100, 60, 20, 0, 0 },
+                };
+                var records = volts.Select((v, k) => new PulseRecord
+                {
+                    Joule = (100 + k) + " J",
+                    Voltage = v.Select((y, i) => new PointF(i * 0.1f, (float)y)).ToArray(),
+                }).ToArray();
+                using (var analysis = new WaveformReproducibilityAnalysisForm(records))
+                {
+                    analysis.Show();
+                    Application.DoEvents();
+                    var waveforms = TestSupport.Find<WaveformReproducibilityGraph>(analysis, "graphWaveform");
+                    SelectRange(TestSupport.Find<JouleAnalysisGraph>(analysis, "graphJoule"), 0, 2);
+                    Assert.Equal(new[] { 12, 9, 9 }, waveforms.GraphPane.CurveList.Select(c => c.Points.Count));
+
+                    DragAnchor(waveforms, waveforms.GraphPane.CurveList[1].Points, 50);
+                    Assert.Equal(new[] { 0, 9, 9 }, waveforms.GraphPane.CurveList.Select(c => c.Points.Count));
                 }
             }
         }

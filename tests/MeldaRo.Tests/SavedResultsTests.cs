@@ -127,6 +127,28 @@ namespace MeldaRo.Tests
         }
 
         [Fact]
+        public void ARecordWhoseSamplesCannotBeReadLeavesNoSlotBehind()
+        {
+            using (var day = new SavedDay())
+            {
+                foreach (string name in new[] { "a", "b", "c" })
+                {
+                    day.Raw(name, 0, 1, 0);
+                    day.Csv(name, "Defibrillation Waveform, Monophasic Damped", "Joule, 100.00 J");
+                    day.Json(name, "Defibrillation Waveform", "Monophasic Damped", "Joule", "100.00 J");
+                }
+
+                ArrayList files;
+                PulseRecord[] records;
+                using (File.Open(Path.Combine(day.DataDay, "b.raw.csv"), FileMode.Open, FileAccess.Read, FileShare.None))
+                    new RecordsParser().LoadRecords(SavedDay.Day, SavedDay.Day, out files, out records);
+
+                Assert.Equal(new[] { "a.json", "c.json" }, files.Cast<string>().Select(Path.GetFileName).OrderBy(f => f));
+                Assert.Equal(files.Cast<string>().Select(Path.GetFileName), records.Select(r => r.FileName));
+            }
+        }
+
+        [Fact]
         public void OldKeyNamesAreReadAndCurrentIsVoltageOverTheResistance()
         {
             using (var day = new SavedDay())

@@ -45,10 +45,10 @@ namespace FormControlEx
         /// <param name="ctrl"></param>
         public static void CenterTo(this Form form, Control ctrl)
         {
-            // The offset centres the form on ctrl's size. It is then added to ctrl.Location, which
-            // is in the coordinates of ctrl's parent.
+            // The offset centres the form on ctrl's size. It is then added to ctrl's position on
+            // the screen: ctrl.Location is in the coordinates of ctrl's parent, if it has one.
             Point offset = new Point(ctrl.Size.Width / 2 - form.Size.Width / 2, ctrl.Size.Height / 2 - form.Size.Height / 2);
-            Point loc = ctrl.Location;
+            Point loc = ctrl.Parent == null ? ctrl.Location : ctrl.Parent.PointToScreen(ctrl.Location);
             loc.Offset(offset);
             form.Location = loc;
         }
@@ -62,11 +62,11 @@ namespace FormControlEx
             // The line spans the anchor's parent with a 10 px margin on each side, 10 px above the
             // anchor.
             Point pt2 = new Point(anchor.Parent.ClientRectangle.Width - 10, anchor.Location.Y - 10);
-            g.DrawLine(new System.Drawing.Pen(SystemColors.ControlDark), pt1, pt2);
+            g.DrawLine(SystemPens.ControlDark, pt1, pt2);
             // A white line one pixel below the dark line gives the etched separator look.
             pt1.Offset(0, 1);
             pt2.Offset(0, 1);
-            g.DrawLine(new System.Drawing.Pen(Color.White), pt1, pt2);
+            g.DrawLine(Pens.White, pt1, pt2);
         }
 
         /// <summary>
@@ -168,8 +168,9 @@ namespace FormControlEx
                     maxWidth = temp;
                 }
             }
-            // The drop-down is set to the widest item's text width. An empty list gives 0.
-            ctrl.DropDownWidth = maxWidth;
+            // The drop-down is set to the widest item's text width. An empty list leaves it as it is.
+            if (maxWidth > 0)
+                ctrl.DropDownWidth = maxWidth;
         }
     }
 }

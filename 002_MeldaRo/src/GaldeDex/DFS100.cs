@@ -143,6 +143,7 @@ namespace GaldeDex
         ///<param name="loadResistance">preset load resistance</param>
         ///<returns>Returns <c>true</c> if success.</returns>
         [DllImport(DllFilePath, EntryPoint = "DFSSetLoadResistance", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool SetLoadResistance(int loadResistance);
 
         ///<summary>
@@ -150,6 +151,7 @@ namespace GaldeDex
         ///</summary>
         ///<returns>Returns <c>true</c> if preset load resistance is setted by external load box.</returns>
         [DllImport(DllFilePath, EntryPoint = "DFSIsExternalLoadBoxAvailable", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsExternalLoadBoxAvailable();
 
         ///<summary>
@@ -563,18 +565,18 @@ namespace GaldeDex
             var variableWaveforms = new VARIABLE_ECG_WAVEFORM[waveforms.Length];
             for (var i = 0; i < waveforms.Length; i++)
             {
+                // A waveform read without its samples (null Data) is sent with none.
+                double[] data = waveforms[i].Data ?? new double[0];
                 variableWaveforms[i] = new VARIABLE_ECG_WAVEFORM();
                 variableWaveforms[i].Name = waveforms[i].Name;
                 variableWaveforms[i].SampleRate = (int)waveforms[i].SampleRate;
-                // Size counts samples, not bytes. A waveform with null Data throws here before any
-                // native call, leaking the memory already allocated for the array and for the
-                // waveforms before it.
-                variableWaveforms[i].Size = waveforms[i].Data.Length;
+                // Size counts samples, not bytes.
+                variableWaveforms[i].Size = data.Length;
                 // The samples are copied into unmanaged memory because the struct carries a raw
                 // pointer to them. 1000 samples take 1000 * 8 = 8000 bytes.
                 variableWaveforms[i].Data = Marshal.AllocHGlobal(variableWaveforms[i].Size * sizeof(System.Double));
                 // Size is the sample count, so Marshal.Copy copies every double in Data.
-                Marshal.Copy(waveforms[i].Data, 0, variableWaveforms[i].Data, variableWaveforms[i].Size);
+                Marshal.Copy(data, 0, variableWaveforms[i].Data, variableWaveforms[i].Size);
                 // fDeleteOld is true, so StructureToPtr first releases any marshalled fields at
                 // the target. The block comes from AllocHGlobal and is not zeroed, so on the first
                 // write that memory is not yet a valid struct.

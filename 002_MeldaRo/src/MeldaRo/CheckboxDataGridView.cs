@@ -39,7 +39,8 @@ namespace MeldaRo
             //Get the column header cell bounds
             Rectangle rect = this.GetCellDisplayRectangle(0, -1, true);
             //modify its width if you wish
-            this.checkSelectAll.Size = System.Windows.Forms.CheckBoxRenderer.GetGlyphSize(this.CreateGraphics(), System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+            using (Graphics g = this.CreateGraphics())
+                this.checkSelectAll.Size = System.Windows.Forms.CheckBoxRenderer.GetGlyphSize(g, System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
             //Change the location of the CheckBox to make it stay on the header
             Point p = rect.Location;
             // Centers the glyph in the header cell, e.g. a 40x24 header and a 13x13 glyph give

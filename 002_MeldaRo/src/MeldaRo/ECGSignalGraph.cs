@@ -12,6 +12,8 @@ namespace MeldaRo
 		private MivoZa.VoltageUnit volUnit;
 		private double baseline;
 		private double lastTime;
+		// Held while the curve's points change or are drawn: Sampling may run on another thread.
+		private readonly object pointsLock = new object();
 
 		public static float GraphSmoothLevel;
 
@@ -88,7 +90,8 @@ namespace MeldaRo
 
 		public void ResetGraph()
 		{
-			(this.GraphPane.CurveList[0] as LineItem).Clear();
+			lock (pointsLock)
+				(this.GraphPane.CurveList[0] as LineItem).Clear();
 			this.Invalidate();
 		}
 
@@ -98,10 +101,9 @@ namespace MeldaRo
 				return;
 
 			bool needToForceRedraw = false;
-			int maxTime = (int)this.GraphPane.XAxis.Scale.Max;
-			// Wraps the time into one sweep window: with a 5 s window, time 12.3 becomes 2.3. The
-			// window width is cut to a whole number, so a width below 1 gives zero and the
-			// division fails.
+			double maxTime = this.GraphPane.XAxis.Scale.Max;
+			// Wraps the time into one sweep window: with a 5 s window, time 12.3 becomes 2.3, and
+			// with a 2.5 s window it becomes 2.3 too.
 			time -= (int)(time/ maxTime) * maxTime;
 			// Guesses the next sample from the last step; if that one would reach the window end,
 			// this point is drawn at once so the sweep's tail shows before the wrap.
@@ -113,12 +115,15 @@ namespace MeldaRo
 			
 			// Time that goes backwards marks a new sweep, so the old trace is cleared and drawing
 			// starts again from the left.
-			if (time < lastTime)
+			lock (pointsLock)
 			{
-				(this.GraphPane.CurveList[0] as LineItem).Clear();
-				redraw = true;
+				if (time < lastTime)
+				{
+					(this.GraphPane.CurveList[0] as LineItem).Clear();
+					redraw = true;
+				}
+				(this.GraphPane.CurveList[0] as LineItem).AddPoint(time, ac);
 			}
-			(this.GraphPane.CurveList[0] as LineItem).AddPoint(time, ac);
 
 			if (redraw)
 			{
@@ -131,6 +136,12 @@ namespace MeldaRo
 
 			// Stored after wrapping, so the next call compares two wrapped times.
 			lastTime = time;
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			lock (pointsLock)
+				base.OnPaint(e);
 		}
 
 		public MivoZa.VoltageUnit VoltageUnit

@@ -17,6 +17,8 @@ namespace MeldaRo
 		private IContainer components;
 		private ComboBox comboBoxNamingResult;
 		private Label label;
+		// True while the list is rebuilt: the selections made then are no user choice.
+		private bool rebuildingList;
 
 		public FileNamingOptions()
 		{
@@ -37,10 +39,11 @@ namespace MeldaRo
 			label.Text = MultiLangHandler.Instance.GetText("OptionsPlugin") + ":";
 			comboBoxNamingResult.Location = new Point(label.Right + 5, label.Top - 3);
 
+			rebuildingList = true;
 			comboBoxNamingResult.Items.Clear();
 			comboBoxNamingResult.Items.Add(MultiLangHandler.Instance.GetText("OptionsPluginDefault"));
-			// Setting SelectedIndex here also runs onSelectedIndexChanged, which can call
-			// FormLoad.
+			// Setting SelectedIndex here only shows the selected plugin: onSelectedIndexChanged
+			// ignores it, so no licence dialog opens and FormLoad does not run again.
 			foreach(var each in PluginHandler.Instance.Plugins.Select((value, i) => new { value, i }))
             {
 				if (each.value.Name == "BarcodeReader")
@@ -52,6 +55,7 @@ namespace MeldaRo
 				if (PluginHandler.Instance.SelectedPluginIndex == each.i)
 					comboBoxNamingResult.SelectedIndex = each.i + 1;
 			}
+			rebuildingList = false;
 			// The barcode plugin without barcode support shows the default entry, which sets
 			// SelectedPluginIndex to -1 through onSelectedIndexChanged.
 			if (PluginHandler.Instance.SelectedPluginIndex == -1 || (PluginHandler.Instance.Plugins[PluginHandler.Instance.SelectedPluginIndex].Name == "BarcodeReader" && !Licence.SupportBarcode))
@@ -60,6 +64,8 @@ namespace MeldaRo
 
 		private void onSelectedIndexChanged(object sender, EventArgs e)
 		{
+			if (rebuildingList)
+				return;
 			// The match is by translated text, so it relies on the list having been built in the
 			// current language.
 			if (comboBoxNamingResult.SelectedItem.ToString() == MultiLangHandler.Instance.GetText("OptionsPluginDefault"))

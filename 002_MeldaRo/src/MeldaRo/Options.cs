@@ -174,6 +174,12 @@ namespace MeldaRo
 			{
 				components.Dispose();
 			}
+			if (disposing)
+			{
+				// Only the page shown in the panel is a control of the form; the others go here.
+				foreach (Control page in new Control[] { passCriteriaAdule, passCriteriaChild, language, naming })
+					page.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

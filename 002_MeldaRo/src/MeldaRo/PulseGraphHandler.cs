@@ -290,7 +290,9 @@ namespace MeldaRo
         {
             // The data folder is created before the image is saved into it.
             System.IO.Directory.CreateDirectory(Path.GetDirectoryName(filePath));  // create dir
-            MivoZa.Utils.ResizeImage(receivedWaveformGraph.graph.GetImage(), 1400, 500).Save(filePath + ".jpg",  System.Drawing.Imaging.ImageFormat.Jpeg);
+            using (System.Drawing.Image image = receivedWaveformGraph.graph.GetImage())
+            using (System.Drawing.Image resized = MivoZa.Utils.ResizeImage(image, 1400, 500))
+                resized.Save(filePath + ".jpg",  System.Drawing.Imaging.ImageFormat.Jpeg);
             
             this.SaveAnalysisReportToFile(filePath, pass, min, max);
             this.SaveRawToFile(filePath);

@@ -144,8 +144,8 @@ namespace MeldaRo
             pulseRecord.FeaturePoints = new string[featurePointsMax];
             pulseRecord.FeaturePointsKeyword = new string[featurePointsMax];
             // CSV summaries carry no played ECG name, so this is filled from the main form's
-            // current pattern length.
-            pulseRecord.ECGPlayed        = MainForm.Instance.patternName.Length.ToString();
+            // current pattern name.
+            pulseRecord.ECGPlayed        = MainForm.Instance.patternName;
             var config = new CsvConfiguration(CultureInfo.InvariantCulture)
             {
                 HasHeaderRecord = false,
@@ -276,10 +276,12 @@ namespace MeldaRo
                                 }
                                 else
                                 {
-                                    float resistance = 50;
+                                    float resistance;
                                     // The text is reduced to its number first, so "50 Ohm" gives
-                                    // 50. A point of 100 then becomes 100 / 50 = 2.
-                                    float.TryParse(StringWithoutUnit(pulseRecords[i].Resistance), out resistance);
+                                    // 50. A point of 100 then becomes 100 / 50 = 2. Text without a
+                                    // number counts as 50.
+                                    if (!float.TryParse(StringWithoutUnit(pulseRecords[i].Resistance), NumberStyles.Float, CultureInfo.InvariantCulture, out resistance))
+                                        resistance = 50;
                                     values.Add(new PointF(record.Time * 1000, record.Voltage / resistance));
                                 }
                             }
@@ -302,6 +304,8 @@ namespace MeldaRo
                     i--;
                 }
             }
+            // The records that could not be read leave no slot behind.
+            Array.Resize(ref pulseRecords, records.Count);
             outRecords = records;
         }
     }

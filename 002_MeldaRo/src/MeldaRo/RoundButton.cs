@@ -39,11 +39,13 @@ namespace MeldaRo
             g.FillRectangle(brush, rect.Height / 2, rect.Top, rect.Width - rect.Height, rect.Height);
 
             SizeF textSize = g.MeasureString(Text, Font);
+            brush.Dispose();
             brush = new SolidBrush(this.ForeColor);
             g.DrawString(this.Text, this.Font, brush,
                 (this.Width - textSize.Width) / 2,
                 (this.Height - textSize.Height) / 2
             );
+            brush.Dispose();
 
         }
 

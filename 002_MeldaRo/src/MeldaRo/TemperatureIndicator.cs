@@ -98,7 +98,7 @@ namespace MeldaRo
             {
                 g.FillEllipse(brush, rc.Left, rc.Top, rc.Height, rc.Height);
                 g.FillEllipse(brush, rc.Right - rc.Height - 1, rc.Top, rc.Height, rc.Height);
-                g.FillRectangle(brush, rc.Height / 2, rc.Top, rc.Width - rc.Height, rc.Height);
+                g.FillRectangle(brush, rc.Left + rc.Height / 2, rc.Top, rc.Width - rc.Height, rc.Height);
             }
         }
 
@@ -110,7 +110,8 @@ namespace MeldaRo
             // surroundings.
             g.Clear(Parent.BackColor);
             Rectangle rc = ClientRectangle;
-            DrawEllipseRectangle(g, new SolidBrush(BackColor), rc);
+            using (Brush brush = new SolidBrush(BackColor))
+                DrawEllipseRectangle(g, brush, rc);
             // Leaves a 3-pixel rim of the track colour around the fill.
             rc.Inflate(-3, -3);
 
@@ -129,7 +130,8 @@ namespace MeldaRo
                 rc = new Rectangle(rc.Left, rc.Top, width, rc.Height);
             }
 
-            DrawEllipseRectangle(g, GetBrushByTemperature(), rc);
+            using (Brush brush = GetBrushByTemperature())
+                DrawEllipseRectangle(g, brush, rc);
         }
 		
 		protected override void Dispose(bool disposing)

@@ -46,6 +46,8 @@ namespace MeldaRo
             clone.Data = new double[Data.Length];
             Array.Copy(this.Data, clone.Data, this.Data.Length);
             clone.SampleRate = this.SampleRate;
+            clone.OutputMethod = this.OutputMethod;
+            clone.Signal = this.Signal;
             return clone;
         }
 

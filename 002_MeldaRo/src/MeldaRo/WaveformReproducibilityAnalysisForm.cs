@@ -138,7 +138,8 @@ namespace MeldaRo
             {
                 object nearestObject;
                 int nearestIndex;
-                graphJoule.GraphPane.FindNearestObject(new PointF(x, y), this.CreateGraphics(), out nearestObject, out nearestIndex);
+                using (Graphics g = this.CreateGraphics())
+                    graphJoule.GraphPane.FindNearestObject(new PointF(x, y), g, out nearestObject, out nearestIndex);
                 if (nearestObject != null && nearestObject.GetType() == typeof(LineItem))
                 {
                     graphJoule.selectedIndexs[index] = nearestIndex;
@@ -158,7 +159,8 @@ namespace MeldaRo
         {
             object nearestObject;
             int nearestIndex;
-            graphJoule.GraphPane.FindNearestObject(new PointF(p.X, p.Y), this.CreateGraphics(), out nearestObject, out nearestIndex);
+            using (Graphics g = this.CreateGraphics())
+                graphJoule.GraphPane.FindNearestObject(new PointF(p.X, p.Y), g, out nearestObject, out nearestIndex);
             if (nearestObject != null && nearestObject.GetType() == typeof(LineItem))
             {
                 return nearestIndex;
@@ -247,8 +249,7 @@ namespace MeldaRo
 
         private int FindTriggerPoint(int count, int item)
         {
-            // In peak mode this only returns the index and leaves triggerIndex and triggerTime as
-            // FindTriggerPoints allocated them, so every slot stays 0.
+            // In peak mode the slot takes the peak's index and X, or -1 when there is no peak.
             if (!graphWaveform.IsAnchorEnabled)
             {
                 int triggerIndex = -1;
@@ -264,6 +265,8 @@ namespace MeldaRo
                         triggerIndex = i;
                     }
                 }
+                this.triggerIndex[count] = triggerIndex;
+                this.triggerTime[count] = triggerIndex == -1 ? -1 : pulseRecords[item].Voltage[triggerIndex].X;
                 return triggerIndex;
             }
             else
@@ -331,8 +334,8 @@ namespace MeldaRo
             for (int i = 0; i < len; i++)
             {
                 FindTriggerPoint(i, i + beginIndex);
-                // In anchor mode a slot is -1 when that pulse never crosses the anchor level. In
-                // peak mode slots stay 0, so this returns true whenever len > 0.
+                // A slot is -1 when that pulse never crosses the anchor level (anchor mode) or has
+                // fewer than two samples (peak mode).
                 if (triggerIndex[i] != -1)
                 {
                     containTrigger = true;
@@ -404,9 +407,9 @@ namespace MeldaRo
                             int.TryParse(pulseRecords[index].StartPosition.Split('.').First(), out startIndex);
                         }
                         
-                        // The default end is the sample count of the first record. A failed parse
-                        // below writes 0, and then no points are added.
-                        int endIndex = pulseRecords[0].Voltage.Length;
+                        // The default end is the sample count of the record. A failed parse below
+                        // writes 0, and then no points are added.
+                        int endIndex = pulseRecords[index].Voltage.Length;
                         if (pulseRecords[index].EndPosition != null)
                         {
                             int.TryParse(pulseRecords[index].EndPosition.Split('.').First(), out endIndex);
@@ -424,7 +427,7 @@ namespace MeldaRo
                             }
 
                             int tempIndexEnd = endIndex + MainForm.Instance.DemoSetting.ShowMoreRightData;
-                            if (tempIndexEnd < pulseRecords[0].Voltage.Length && tempIndexEnd >= 0)
+                            if (tempIndexEnd < pulseRecords[index].Voltage.Length && tempIndexEnd >= 0)
                             {
                                 endIndex = tempIndexEnd;
                             }
@@ -441,8 +444,10 @@ namespace MeldaRo
                             }
                         }
                         graphWaveform.GraphPane.CurveList[set].Tag = set;
-                        set++;
                     }
+                    // Curve i stays the curve of record smallIndex + i, empty when that pulse has
+                    // no trigger point.
+                    set++;
                 }
             }
             catch (OutOfMemoryException)

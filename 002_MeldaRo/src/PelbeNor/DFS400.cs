@@ -95,6 +95,7 @@ namespace PelbeNor
         public static extern int GetLoadResistance(IntPtr handle);
 
         [DllImport(DllFilePath, EntryPoint = "DFSSetLoadResistance", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool SetLoadResistance(IntPtr handle, int loadResistance);
 
         [DllImport(DllFilePath, EntryPoint = "DFSGetEnergyMeasurementRange", CallingConvention = CallingConvention.Cdecl)]
@@ -269,12 +270,14 @@ namespace PelbeNor
 
             for (int i = 0; i < waveforms.Length; i++)
             {
+                // An entry read without its samples (null data) is sent with none.
+                double[] data = waveforms[i].Data ?? new double[0];
                 struts[i] = new VARIABLE_ECG_WAVEFORM();
                 struts[i].Name = waveforms[i].Name;
                 struts[i].SampleRate = (int)waveforms[i].SampleRate;
-                struts[i].Size = waveforms[i].Data.Length;
+                struts[i].Size = data.Length;
                 struts[i].Data = Marshal.AllocHGlobal(struts[i].Size * sizeof(double));
-                Marshal.Copy(waveforms[i].Data, 0, struts[i].Data, struts[i].Size);
+                Marshal.Copy(data, 0, struts[i].Data, struts[i].Size);
                 // Element i goes at p + S * i, where S is the struct size. For example, with S =
                 // 40, element 2 starts at byte 80.
                 Marshal.StructureToPtr(struts[i], p + Marshal.SizeOf(typeof(VARIABLE_ECG_WAVEFORM)) * i, true);
@@ -337,7 +340,9 @@ namespace PelbeNor
             int pECGNum = 0;
             var ptr = DFSGenECGWaveform(handle, ref waveform, ref pECGNum, out scale);
             // The driver sets pECGNum to the sample count. The buffer is copied, then released
-            // through MemFree.
+            // through MemFree. A null buffer means the driver failed, and null is returned.
+            if (ptr == IntPtr.Zero)
+                return null;
             int[] values = new int[pECGNum];
             Marshal.Copy(ptr, values, 0, pECGNum);
             MemFree(ptr);
