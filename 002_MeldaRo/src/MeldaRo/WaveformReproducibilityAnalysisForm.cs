@@ -707,9 +707,9 @@ namespace MeldaRo
                     mouseMoved = true;
                 }
 
-                // True when |selectedIndexs[0] - selectedIndexs[1] + 1| reaches rangeMax. For
-                // example, ends 520 and 20 give 501 >= 500.
-                outOfRange = rangeMax <= Math.Abs(graphJoule.selectedIndexs[0] - graphJoule.selectedIndexs[1] + 1)
+                // True when |selectedIndexs[0] - selectedIndexs[1]| + 1 reaches rangeMax. For
+                // example, ends 520 and 20, in either order, give 501 >= 500.
+                outOfRange = rangeMax <= Math.Abs(graphJoule.selectedIndexs[0] - graphJoule.selectedIndexs[1]) + 1
                     ? true
                     : false;
 
@@ -718,13 +718,13 @@ namespace MeldaRo
                     movingDistance = e.X - mouseDownPosition.X;
                     // Truncated toward zero, so a 45 px drag with spacing 20 shifts by 2. The
                     // shift applies only if both ends stay within 0..Length-1, and the press point
-                    // then advances by the full pixel distance.
+                    // then advances by the shifted points' distance, so the remainder carries on.
                     int indexShift = (int)(movingDistance / graphJoule.disPoint2Point);
                     if (pulseRecords.Length > Math.Max(graphJoule.selectedIndexs[0] + indexShift, graphJoule.selectedIndexs[1] + indexShift) &&
                         0 <= Math.Min(graphJoule.selectedIndexs[0] + indexShift, graphJoule.selectedIndexs[1] + indexShift) &&
                         indexShift !=0)
                     {
-                        mouseDownPosition.X += movingDistance;
+                        mouseDownPosition.X += (int)(indexShift * graphJoule.disPoint2Point);
                         graphJoule.selectedIndexs[0] += indexShift;
                         graphJoule.selectedIndexs[1] += indexShift;
                     }
