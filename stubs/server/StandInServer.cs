@@ -1,4 +1,4 @@
-// Stand-in for the reporting web service that LordeLio.Server (002_MeldaRo/src/LordeLio/Server.cs)
+// Stand-in for the reporting web service that LordeLio.Server (MeldaRo/src/LordeLio/Server.cs)
 // talks to: POST /api/upload-file/<product> (body = file bytes, header FileName) and
 // POST /api/report/<product> (JSON {tag, message}). Files and reports are kept under a root folder.
 using System;
