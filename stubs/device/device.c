@@ -3,7 +3,7 @@
  *
  * A native library with the DFS* entry points of PelbeNor.DFS400 (PelbeNor/DFS400.cs, all Cdecl)
  * that the program calls, written from those callers and from the SDK types in
- * GaldeDex/Mivoza.DFS.SDK100.cs. There is no hardware: the library simulates one analyzer per
+ * PelbeNor/Mivoza.DFS.SDK100.cs. There is no hardware: the library simulates one analyzer per
  * handle (a malloc'ed struct; the handle is its address).
  *
  * Build: gcc -shared -fPIC -O2 -Wall -o device.wtq device.c -lpthread -lm
