@@ -107,7 +107,7 @@ namespace MeldaRo
             this.Name = "WaveformReproducibilityAnalysisForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "R & R Analysis";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.onFormClosing);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.onFormClosed);
             this.Load += new System.EventHandler(this.onFormLoad);
             this.ClientSizeChanged += new System.EventHandler(this.onClientSizeChanged);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.onKeyDown);

@@ -173,7 +173,7 @@ namespace MeldaRo
         /// </summary>
         private bool FindCursorNearBar(double leftX, double rightX, float cursorX)
         {
-            if (!CheckROIExit())
+            if (!CheckROIExist())
             {
                 return false;
             }
@@ -206,7 +206,7 @@ namespace MeldaRo
 
         private bool FindCursorInROI(double leftX, double rightX, float cursorX)
         {
-            if(!CheckROIExit())
+            if(!CheckROIExist())
             {
                 return false;
             }
@@ -528,7 +528,7 @@ namespace MeldaRo
             }
         }
 
-        private bool CheckROIExit()
+        private bool CheckROIExist()
         {
             // True only when both ends are set and differ; a single pick is stored as [n, -1].
             if (!graphJoule.selectedIndexs.Contains(-1) && graphJoule.selectedIndexs[0] != graphJoule.selectedIndexs[1])
@@ -604,7 +604,7 @@ namespace MeldaRo
                 }
 
                 int index = indexs[Array.IndexOf(dis, dis.Min())];
-                // Clearing the end makes CheckROIExit false until FindNearestPoint sets it again.
+                // Clearing the end makes CheckROIExist false until FindNearestPoint sets it again.
                 graphJoule.selectedIndexs[index] = -1;
 
                 GraphPane.Default.NearestTol = graphJoule.disPoint2Point;
@@ -642,11 +642,11 @@ namespace MeldaRo
             bool refresh = false;
             GraphPane.Default.NearestTol = triggerDistance;
 
-            if (CheckROIExit())
+            if (CheckROIExist())
             {
-                var tolent = graphJoule.disPoint2Point / 2;
+                var halfPointWidth = graphJoule.disPoint2Point / 2;
                 var leftX = graphJoule.selectedPoints.Min(p => p.X);
-                var leftLogicX = leftX - tolent;
+                var leftLogicX = leftX - halfPointWidth;
                 var leftLogicE = leftLogicX - triggerDistance;
                 var leftLogicN = leftLogicX + triggerDistance;
                 if (leftLogicE < e.X && e.X <= leftLogicX)
@@ -661,7 +661,7 @@ namespace MeldaRo
                 }
 
                 var rightX = graphJoule.selectedPoints.Max(p => p.X);
-                var rightLogicX = rightX + tolent;
+                var rightLogicX = rightX + halfPointWidth;
                 var rightLogicE = rightLogicX - triggerDistance;
                 var rightLogicN = rightLogicX + triggerDistance;
                 if (rightLogicE < e.X && e.X <= rightLogicX)
@@ -827,7 +827,7 @@ namespace MeldaRo
             {
                 // After a drag, a range with two distinct ends is aligned; otherwise all selection
                 // is cleared.
-                if (CheckROIExit())
+                if (CheckROIExist())
                 {
                     this.AlignGraphs();
                     graphWaveform.AnchorVisible = true;
@@ -914,10 +914,7 @@ namespace MeldaRo
             CloseToolWindow();
         }
         
-        /// <summary>
-        /// Wired to FormClosed, so this runs after the form has closed.
-        /// </summary>
-        private void onFormClosing(object sender, FormClosedEventArgs e)
+        private void onFormClosed(object sender, FormClosedEventArgs e)
         { 
             graphWaveform.GraphPane.CurveList.Clear();
             CloseToolWindow();
@@ -949,7 +946,7 @@ namespace MeldaRo
         {   
             // Also reached from the tool window's KeyDown, and acts only while a range with two
             // ends exists.
-            if (e.KeyData == Keys.Escape && CheckROIExit())
+            if (e.KeyData == Keys.Escape && CheckROIExist())
             {
                 graphJoule.selectedIndexs[0] = graphJoule.selectedIndexs[1] = -1;
                 graphWaveform.GraphPane.CurveList.Clear();
