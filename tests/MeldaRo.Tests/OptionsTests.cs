@@ -142,7 +142,7 @@ namespace MeldaRo.Tests
 
                 Assert.All(items, item => Assert.Equal(20, item.GetPercent()));
                 Assert.Equal(new[] { 1 }, Enumerable.Range(0, 8).Where(i => items[i].Enabled));
-                Assert.Equal(240, page.GeMax(7));
+                Assert.Equal(240, page.GetMax(7));
             }
         }
 

@@ -175,21 +175,21 @@ namespace MeldaRo.Tests
         [InlineData("Pass / Fail")]
         public void EachPassKeyGivesThePassState(string key)
         {
-            Assert.False(PulseTestResult.CovertResultTo(new Dictionary<string, string> { { "Joule", "1 J" }, { key, "False" } }).Pass);
-            Assert.True(PulseTestResult.CovertResultTo(new Dictionary<string, string> { { "Joule", "1 J" }, { key, "True" } }).Pass);
+            Assert.False(PulseTestResult.ConvertResultTo(new Dictionary<string, string> { { "Joule", "1 J" }, { key, "False" } }).Pass);
+            Assert.True(PulseTestResult.ConvertResultTo(new Dictionary<string, string> { { "Joule", "1 J" }, { key, "True" } }).Pass);
         }
 
         [Fact]
         public void LoadResistanceWinsOverResistance()
         {
-            var result = PulseTestResult.CovertResultTo(new Dictionary<string, string> { { "Joule", "1 J" }, { "Load Resistance", "50 Ω" }, { "Resistance", "25 Ω" } });
+            var result = PulseTestResult.ConvertResultTo(new Dictionary<string, string> { { "Joule", "1 J" }, { "Load Resistance", "50 Ω" }, { "Resistance", "25 Ω" } });
             Assert.Equal(50, result.Resistance);
         }
 
         [Fact]
         public void AnUnknownWaveformGivesTheBaseResult()
         {
-            var result = PulseTestResult.CovertResultTo(new Dictionary<string, string> { { "Joule", "12.5 J" }, { "Defibrillation Waveform", "Square Wave" } });
+            var result = PulseTestResult.ConvertResultTo(new Dictionary<string, string> { { "Joule", "12.5 J" }, { "Defibrillation Waveform", "Square Wave" } });
             Assert.Equal(typeof(PulseTestResult), result.GetType());
             Assert.Equal((int)PulseWaveformType.PulseWaveformUnknown, result.TestResult.WaveformType);
             Assert.Equal(12.5, result.TestResult.J);

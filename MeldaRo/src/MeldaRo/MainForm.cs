@@ -335,7 +335,7 @@ namespace MeldaRo
         /// </summary>
         private void ShowRecord(string file, Dictionary<string, string> record)
         {
-            PulseTestResult testResult = PulseTestResult.CovertResultTo(record);
+            PulseTestResult testResult = PulseTestResult.ConvertResultTo(record);
             PulseGraphHandler handler = PulseGraphHandler.CreateHandler(testResult, testResult.Resistance);
             handler.ShowToGraph(receivedWaveformGraph, fromJSON: true);
             ShowPass(testResult.Pass);

@@ -13,7 +13,7 @@ namespace MeldaRo
 	/// </summary>
 	public class Options : Form
 	{
-		PassCriteria passCriteriaAdule;
+		PassCriteria passCriteriaAdult;
 		PassCriteria passCriteriaChild;
 		PassRange passRange;
 		public int maxValueJoule = 600;
@@ -53,7 +53,7 @@ namespace MeldaRo
 			// This count sizes both pages and the loop in onOKClick, so passRange.data needs at
 			// least this many entries.
 			resistanceLength = MainForm.Instance.resistanceValue.Length;
-			passCriteriaAdule = new PassCriteria(EnergyMeasurementRange.Adult, maxValueJoule, resistanceLength, passRange);
+			passCriteriaAdult = new PassCriteria(EnergyMeasurementRange.Adult, maxValueJoule, resistanceLength, passRange);
 			passCriteriaChild = new PassCriteria(EnergyMeasurementRange.Child, maxValueJoule, resistanceLength, passRange);
 
 			language = new LanguageOptions();
@@ -120,8 +120,8 @@ namespace MeldaRo
 				// Clear detaches the page without disposing it, so the same instance can be added
 				// again later.
 				panelOptionsMain.Controls.Clear();
-				panelOptionsMain.Controls.Add(passCriteriaAdule);
-				passCriteriaAdule.UpdateText();
+				panelOptionsMain.Controls.Add(passCriteriaAdult);
+				passCriteriaAdult.UpdateText();
 			}
 			else if (e.Node.Text == MultiLangHandler.Instance.GetText("OptionPassChild"))
 			{
@@ -157,9 +157,9 @@ namespace MeldaRo
 			// is max, min, base, percent.
 			for (int i = 0; i < resistanceLength; i++)
             {
-				passRange.SetRange(i, EnergyMeasurementRange.Adult, passCriteriaAdule.GeMax(i), passCriteriaAdule.GeMin(i),
-					passCriteriaAdule.GetBase(i), passCriteriaAdule.GetPercent(i));
-				passRange.SetRange(i, EnergyMeasurementRange.Child, passCriteriaChild.GeMax(i), passCriteriaChild.GeMin(i), 
+				passRange.SetRange(i, EnergyMeasurementRange.Adult, passCriteriaAdult.GetMax(i), passCriteriaAdult.GetMin(i),
+					passCriteriaAdult.GetBase(i), passCriteriaAdult.GetPercent(i));
+				passRange.SetRange(i, EnergyMeasurementRange.Child, passCriteriaChild.GetMax(i), passCriteriaChild.GetMin(i), 
 					passCriteriaChild.GetBase(i), passCriteriaChild.GetPercent(i));
 			}
 
@@ -177,7 +177,7 @@ namespace MeldaRo
 			if (disposing)
 			{
 				// Only the page shown in the panel is a control of the form; the others go here.
-				foreach (Control page in new Control[] { passCriteriaAdule, passCriteriaChild, language, naming })
+				foreach (Control page in new Control[] { passCriteriaAdult, passCriteriaChild, language, naming })
 					page.Dispose();
 			}
 			base.Dispose(disposing);

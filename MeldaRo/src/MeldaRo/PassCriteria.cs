@@ -83,12 +83,12 @@ namespace MeldaRo
 			return passCriteriaItem[index].GetPercent();
 		}
 
-		public int GeMax(int index) 
+		public int GetMax(int index) 
 		{
 			return passCriteriaItem[index].CalculateMax(passCriteriaItem[index].GetValue(), passCriteriaItem[index].GetPercent());
 		}
 
-		public int GeMin(int index) 
+		public int GetMin(int index) 
 		{
 			return passCriteriaItem[index].CalculateMin(passCriteriaItem[index].GetValue(), passCriteriaItem[index].GetPercent());
 		}

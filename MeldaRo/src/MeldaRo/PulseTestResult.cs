@@ -75,7 +75,7 @@ namespace MeldaRo
         /// <summary>
         /// 从json转出测试结果
         /// </summary>
-        public static PulseTestResult CovertResultTo(Dictionary<string, string> dictionary)
+        public static PulseTestResult ConvertResultTo(Dictionary<string, string> dictionary)
         {
             if (dictionary == null)
             {
