@@ -18,9 +18,9 @@ namespace MeldaRo
         public override void ShowToGraph(ReceivedWaveformGraph graph,bool fromJSON=false)
         {
             base.ShowToGraph(graph, fromJSON);
-            // Display 0 shows voltage; any other value shows current, got by dividing each voltage
-            // by the load resistance.
-            string strV = (MainForm.Instance.Display == 0?"V":"I");
+            // The voltage display shows voltage; the current display shows current, got by dividing
+            // each voltage by the load resistance.
+            string strV = (MainForm.Instance.Display == ShockDisplay.ShockDisplayVoltage ? "V" : "I");
             TEST_RESULT_BTE result = (TEST_RESULT_BTE)((PulseTestResultBTE)testResult).Result;
             string[] textBuffer = new string[11];
             // Slots 0-3 hold phase one and slots 4-7 phase two, in the order max, avg, min, time,
@@ -28,11 +28,11 @@ namespace MeldaRo
             for (int i = 0; i < 2; i++)
             {
                 textBuffer[i * 4] = String.Format("{0}{1}max: {2:0.00} {3}",
-                    new object[] { strV, i + 1, ((MainForm.Instance.Display == 0)?result.Phase[i].Max:result.Phase[i].Max/resistance), Unit });
+                    new object[] { strV, i + 1, ((MainForm.Instance.Display == ShockDisplay.ShockDisplayVoltage)?result.Phase[i].Max:result.Phase[i].Max/resistance), Unit });
                 textBuffer[i * 4 + 1] = String.Format("{0}{1}avg: {2:0.00} {3}",
-                    new object[] { strV, i + 1, ((MainForm.Instance.Display == 0) ? result.Phase[i].Avg : result.Phase[i].Avg/resistance), Unit });
+                    new object[] { strV, i + 1, ((MainForm.Instance.Display == ShockDisplay.ShockDisplayVoltage) ? result.Phase[i].Avg : result.Phase[i].Avg/resistance), Unit });
                 textBuffer[i * 4 + 2] = String.Format("{0}{1}min: {2:0.00} {3}",
-                    new object[] { strV, i + 1, ((MainForm.Instance.Display == 0) ? result.Phase[i].Min : result.Phase[i].Min/resistance), Unit });
+                    new object[] { strV, i + 1, ((MainForm.Instance.Display == ShockDisplay.ShockDisplayVoltage) ? result.Phase[i].Min : result.Phase[i].Min/resistance), Unit });
                 textBuffer[i * 4 + 3] = String.Format("Time{0}: {1:0.00} ms",
                     new object[] { i + 1, result.Phase[i].Time * (fromJSON ? 1 : 1000) });
             }
