@@ -574,7 +574,7 @@ namespace GaldeDex
                 variableWaveforms[i].Size = data.Length;
                 // The samples are copied into unmanaged memory because the struct carries a raw
                 // pointer to them. 1000 samples take 1000 * 8 = 8000 bytes.
-                variableWaveforms[i].Data = Marshal.AllocHGlobal(variableWaveforms[i].Size * sizeof(System.Double));
+                variableWaveforms[i].Data = Marshal.AllocHGlobal(variableWaveforms[i].Size * sizeof(double));
                 // Size is the sample count, so Marshal.Copy copies every double in Data.
                 Marshal.Copy(data, 0, variableWaveforms[i].Data, variableWaveforms[i].Size);
                 // fDeleteOld is true, so StructureToPtr first releases any marshalled fields at

@@ -128,7 +128,6 @@ namespace MeldaRo
         /// </summary>
         public string SaveRawToFile(string filePath)
         {
-            TEST_RESULT result = (this.testResult as PulseTestResult).TestResult;
             int[] data = (this.testResult as PulseTestResult).Data;
             StringBuilder sb = new StringBuilder(0);
             string fileRawPath = filePath + ".raw.csv";
@@ -137,7 +136,7 @@ namespace MeldaRo
             for (int i = 0; i < data.Length; i++)
             {
                 double v = VolGain * data[i] + VolOffset;
-                sb.Append(string.Format("{0:0.000000},{1},{2:0.000},{3:0.000}\n", (double)i/ (double)sampleRate, data[i].ToString(), v, v / resistance));
+                sb.Append(string.Format("{0:0.000000},{1},{2:0.000},{3:0.000}\n", (double)i / sampleRate, data[i].ToString(), v, v / resistance));
             }
             File.WriteAllText(fileRawPath, sb.ToString());
 
@@ -192,10 +191,10 @@ namespace MeldaRo
                     jsonWriter.WriteValue(outputSignalName);
 
                     jsonWriter.WritePropertyName("Pass Criterial Max");
-                    jsonWriter.WriteValue((int)max);
+                    jsonWriter.WriteValue(max);
 
                     jsonWriter.WritePropertyName("Pass Criterial Min");
-                    jsonWriter.WriteValue((int)min);
+                    jsonWriter.WriteValue(min);
 
                     jsonWriter.WritePropertyName("Joule Criteria");
                     jsonWriter.WriteValue(pass);
@@ -269,7 +268,6 @@ namespace MeldaRo
                 return; 
             }
 
-            TEST_RESULT result = (this.testResult as PulseTestResult).TestResult;
             receivedWaveformGraph.Clear();
             int[] data = (this.testResult as PulseTestResult).Data;
             double[] d = new double[data.Length];

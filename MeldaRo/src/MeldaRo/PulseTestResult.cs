@@ -28,10 +28,9 @@ namespace MeldaRo
         {
             StringBuilder builder = new StringBuilder();
 
-            string value = str;
-            for (int i = 0; i < value.Length; i++)
+            for (int i = 0; i < str.Length; i++)
             {
-                char c = value[i];
+                char c = str[i];
                 if ((c >= '0' && c <= '9') || (c == '.' && builder.Length > 0) || (c == '-' && builder.Length == 0))
                 {
                     builder.Append(c);

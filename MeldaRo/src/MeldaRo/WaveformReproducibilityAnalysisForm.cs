@@ -160,7 +160,7 @@ namespace MeldaRo
             object nearestObject;
             int nearestIndex;
             using (Graphics g = this.CreateGraphics())
-                graphJoule.GraphPane.FindNearestObject(new PointF(p.X, p.Y), g, out nearestObject, out nearestIndex);
+                graphJoule.GraphPane.FindNearestObject(p, g, out nearestObject, out nearestIndex);
             if (nearestObject != null && nearestObject.GetType() == typeof(LineItem))
             {
                 return nearestIndex;
@@ -709,9 +709,7 @@ namespace MeldaRo
 
                 // True when |selectedIndexs[0] - selectedIndexs[1]| + 1 reaches rangeMax. For
                 // example, ends 520 and 20, in either order, give 501 >= 500.
-                outOfRange = rangeMax <= Math.Abs(graphJoule.selectedIndexs[0] - graphJoule.selectedIndexs[1]) + 1
-                    ? true
-                    : false;
+                outOfRange = rangeMax <= Math.Abs(graphJoule.selectedIndexs[0] - graphJoule.selectedIndexs[1]) + 1;
 
                 if (movingROI)
                 {
@@ -864,7 +862,7 @@ namespace MeldaRo
                 // taken.
                 if ((lastYAxisMax - lastYAxisMin) * (lastXAxisMax - lastXAxisMin) > (sender.GraphPane.XAxis.Scale.Max - sender.GraphPane.XAxis.Scale.Min) * (sender.GraphPane.YAxis.Scale.Max - sender.GraphPane.YAxis.Scale.Min))
                 {
-                    double zoomPercentage = 1.0 + -1 * graphJoule.ZoomStepFraction ;
+                    double zoomPercentage = 1.0 - graphJoule.ZoomStepFraction;
                     if (graphJoule.selectedIndexs[0] != -1 && graphJoule.selectedIndexs[1] != -1)
                     {
                         PointF zoomPoint = new PointF((graphJoule.selectedPoints[0].X + graphJoule.selectedPoints[1].X) / 2, graphJoule.GraphPane.Chart.Rect.Right / 2);
@@ -877,7 +875,7 @@ namespace MeldaRo
                 }
                 else
                 {   
-                    double zoomPercentage = 1.0 + 1 * graphJoule.ZoomStepFraction;
+                    double zoomPercentage = 1.0 + graphJoule.ZoomStepFraction;
                     if (graphJoule.selectedIndexs[0] != -1 && graphJoule.selectedIndexs[1] != -1)
                     {
                         PointF zoomPoint = new PointF((graphJoule.selectedPoints[0].X + graphJoule.selectedPoints[1].X) / 2, graphJoule.GraphPane.Chart.Rect.Right / 2);
