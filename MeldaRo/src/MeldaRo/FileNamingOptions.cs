@@ -101,7 +101,7 @@ namespace MeldaRo
 			base.Dispose(disposing);
 		}
 
-		#region Original
+		#region Component Designer generated code
 		private void InitializeComponent()
 		{
 			this.comboBoxNamingResult = new System.Windows.Forms.ComboBox();

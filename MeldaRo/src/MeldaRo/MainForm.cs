@@ -248,8 +248,6 @@ namespace MeldaRo
             }
         }
 
-        #region Saved results and R&R analysis
-
         private RecordsParser recordsParser = new RecordsParser();
         // The record files listed, as RecordsParser found them; each row's Tag is its index here.
         private ArrayList recordFiles = new ArrayList();
@@ -378,8 +376,6 @@ namespace MeldaRo
             }
             new WaveformReproducibilityAnalysisForm(analysed.ToArray()).Show(this);
         }
-
-        #endregion
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
