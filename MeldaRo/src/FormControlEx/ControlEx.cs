@@ -134,16 +134,16 @@ namespace FormControlEx
                 dataGridView.FirstDisplayedScrollingRowIndex = Math.Max(0,row - disPlayRow) +1;
         }
 
-        public static void SwapRows(this DataGridView dataGridTestView,int i, int j)
+        public static void SwapRows(this DataGridView dataGridView,int i, int j)
         {
             // Out-of-range indexes are ignored silently rather than throwing.
-            if (i < 0 || j < 0 || i >= dataGridTestView.RowCount || j >= dataGridTestView.RowCount)
+            if (i < 0 || j < 0 || i >= dataGridView.RowCount || j >= dataGridView.RowCount)
                 return;
-            DataGridViewRow Row = dataGridTestView.Rows[i];
+            DataGridViewRow Row = dataGridView.Rows[i];
             // The row is removed before it is inserted, so j is an index in the list without the
             // row. Moving row 2 to j = 3 leaves it at index 3.
-            dataGridTestView.Rows.RemoveAt(i);
-            dataGridTestView.Rows.Insert(j, Row);
+            dataGridView.Rows.RemoveAt(i);
+            dataGridView.Rows.Insert(j, Row);
         }
 
         public static void InsertShortKey(this TextBox textBox, string shortKey)
